@@ -19,6 +19,7 @@ namespace antidll.valiHKCR
         protected System.IO.FileInfo tempFi;
         protected string valiHkcr_key;
         protected RegistryKey c;
+        protected RegistryKey tempReg;
         protected string syswow64Path = "\\syswow64\\";
         protected string system32Path = "\\system32\\";
         protected Util_Class.RegUtilClass regUtilCls = Util_Class.RegUtilClass.Instance();

@@ -1,0 +1,152 @@
+using antidll;
+using Microsoft.Win32;
+using Xunit;
+
+namespace antidll.Tests
+{
+    /// <summary>
+    /// One test a module, through the start, plus the scores and the usage error.
+    /// </summary>
+    [Collection("registry")]
+    public class JobTests
+    {
+        private const string clsidKey = "CLSID\\{0A1D0000-0000-4000-8000-000000000005}";
+
+        [Fact]
+        public void HkcrClsidLoopMovesThreadingModelAndPrintsScore()
+        {
+            RegistryKey key = Registry.ClassesRoot.CreateSubKey(clsidKey);
+            key.SetValue("ThreadingModel", "Apartment");
+            key.CreateSubKey("InProcServer32");
+            try
+            {
+                string output = TestSupport.Start("hkcr", "5");
+
+                Assert.Contains("score 90", output);
+                Assert.Contains("clsid total loop", output);
+                Assert.Null(Registry.ClassesRoot.OpenSubKey(clsidKey).GetValue("ThreadingModel"));
+                Assert.Equal("apartment", Registry.ClassesRoot.OpenSubKey(clsidKey + "\\InProcServer32").GetValue("ThreadingModel"));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(clsidKey, false);
+            }
+        }
+
+        [Fact]
+        public void ScoringLeavesTheRegistryAndTheRunRepairs()
+        {
+            Registry.ClassesRoot.CreateSubKey("Directory").SetValue("AlwaysShowExt", "");
+            try
+            {
+                Assert.Equal(10, new myhkcr().regFuncScore(21, 0));
+                Assert.NotNull(Registry.ClassesRoot.OpenSubKey("Directory").GetValue("AlwaysShowExt"));
+
+                TestSupport.Start("hkcr", "21");
+                Assert.Null(Registry.ClassesRoot.OpenSubKey("Directory").GetValue("AlwaysShowExt"));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("Directory", false);
+            }
+        }
+
+        [Fact]
+        public void AppidLoopDeletesNonGuidEntryWithoutAppidValue()
+        {
+            Registry.ClassesRoot.CreateSubKey("AppID\\antidlltest.exe").SetValue("RunAs", "x");
+            try
+            {
+                TestSupport.Start("hkcrAppid", "0");
+                Assert.Null(Registry.ClassesRoot.OpenSubKey("AppID\\antidlltest.exe"));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("AppID", false);
+            }
+        }
+
+        [Fact]
+        public void InterfaceLoopWrapsTypelibInBraces()
+        {
+            const string interfaceKey = "Interface\\{0A1D0000-0000-4000-8000-0000000000F0}";
+            Registry.ClassesRoot.CreateSubKey(interfaceKey + "\\TypeLib").SetValue("", "ABC}");
+            try
+            {
+                TestSupport.Start("hkcrInterface", "0");
+                Assert.Equal("{abc}", Registry.ClassesRoot.OpenSubKey(interfaceKey + "\\TypeLib").GetValue(""));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(interfaceKey, false);
+            }
+        }
+
+        [Fact]
+        public void MimeDeletesCharsetWithSpace()
+        {
+            Registry.ClassesRoot.CreateSubKey("MIME\\Database\\Charset\\bad name");
+            Registry.ClassesRoot.CreateSubKey("MIME\\Database\\Charset\\good-name");
+            try
+            {
+                TestSupport.Start("hkcrMime", "8");
+                Assert.Null(Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Charset\\bad name"));
+                Assert.NotNull(Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Charset\\good-name"));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("MIME", false);
+            }
+        }
+
+        [Fact]
+        public void TypelibItem1MovesFlagsUnderTheVersion()
+        {
+            const string typelibKey = "TypeLib\\{675ba678-c0a4-4ff6-b432-553eb46cf217}";
+            Registry.ClassesRoot.CreateSubKey(typelibKey + "\\1.0\\0\\FLAGS").SetValue("", "0");
+            try
+            {
+                TestSupport.Start("hkcrTypelib", "1");
+                Assert.Null(Registry.ClassesRoot.OpenSubKey(typelibKey + "\\1.0\\0\\FLAGS"));
+                Assert.Equal("0", Registry.ClassesRoot.OpenSubKey(typelibKey + "\\1.0\\FLAGS").GetValue(""));
+                Assert.Equal("%SystemRoot%\\system32", Registry.ClassesRoot.OpenSubKey(typelibKey + "\\1.0\\HELPDIR")
+                    .GetValue("", null, RegistryValueOptions.DoNotExpandEnvironmentNames));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(typelibKey, false);
+            }
+        }
+
+        [Fact]
+        public void SystemControlSetsFileSystemValuesAndReportsSkippedItems()
+        {
+            const string fileSystemKey = "SYSTEM\\CurrentControlSet\\Control\\FileSystem";
+            Registry.LocalMachine.CreateSubKey(fileSystemKey);
+            try
+            {
+                // Item 1 fails on a registry without NetworkProvider; it is reported, not fatal.
+                string output = TestSupport.Start("hklmSystemControl", "5", "1");
+
+                Assert.Contains("item 5: score 70", output);
+                Assert.Contains("hklmSystemControl 1행에서 건너뛰었습니다(", output);
+                Assert.Equal(4000, Registry.LocalMachine.OpenSubKey(fileSystemKey).GetValue("NtfsQuotaNotifyRate"));
+                Assert.Equal(0, Registry.LocalMachine.OpenSubKey(fileSystemKey).GetValue("Win95TruncatedExtensions"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(fileSystemKey, false);
+            }
+        }
+
+        [Fact]
+        public void UnknownModuleOrItemIsAUsageError()
+        {
+            int exitCode;
+            Assert.Contains("usage", TestSupport.Start(out exitCode, "hkcx", "1"));
+            Assert.Equal(2, exitCode);
+            TestSupport.Start(out exitCode, "hkcr", "one");
+            Assert.Equal(2, exitCode);
+        }
+    }
+}
