@@ -76,6 +76,21 @@ namespace antidll.valiHKCR
         }
 
         /// <summary>
+        /// Deletes the ProgID's subkey subName when its default is missing or empty, or names no
+        /// key at lookupPrefix + default under the classes root. A literal value of "none" counts as
+        /// missing.
+        /// </summary>
+        protected void deleteSubkeyNamingNoKey(RegistryKey subkey_R, string subName, string lookupPrefix)
+        {
+            tempvalStr = subkey_R.GetValue("", "none").ToString();
+            if (tempvalStr.Equals("") || tempvalStr.Equals("none") || valiHkcr_R.OpenSubKey(lookupPrefix + tempvalStr) == null)
+            {
+                regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, this.valiHkcr_key + @"\" + subName);
+                valiHkcr_R.DeleteSubKeyTree(this.valiHkcr_key + @"\" + subName, false);
+            }
+        }
+
+        /// <summary>
         /// Writes tempvalStr as the default of subkey val1, creating it when absent, then deletes
         /// the value val1 from the ProgID key.
         /// </summary>

@@ -31,7 +31,6 @@ namespace antidll.valiHKCR
 
         #region  Field
         public RegistryKey valiHkcrProgidClsid_R = null;
-        private RegistryKey tempReg1;
         #endregion
 
         #region Function
@@ -46,26 +45,7 @@ namespace antidll.valiHKCR
                 return;
             }
 
-            b = false;
-            tempvalStr = valiHkcrProgidClsid_R.GetValue("", "none").ToString();
-            if (tempvalStr.Equals("") || tempvalStr.Equals("none"))
-            {
-                b = true;
-            }
-            else
-            {
-                tempReg1 = valiHkcr_R.OpenSubKey(@"clsid\" + tempvalStr);
-                if (tempReg1 == null)
-                {
-                    b = true;
-                }
-            }
-
-            if (b)
-            {
-                regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, this.valiHkcr_key + @"\clsid");
-                valiHkcr_R.DeleteSubKeyTree(this.valiHkcr_key + @"\clsid", false);
-            }
+            deleteSubkeyNamingNoKey(valiHkcrProgidClsid_R, "clsid", @"clsid\");
         }
 
         /// <summary>

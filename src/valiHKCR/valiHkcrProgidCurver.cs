@@ -31,7 +31,6 @@ namespace antidll.valiHKCR
 
         #region  Field
         public RegistryKey valiHkcrProgidCurver_R = null;
-        private RegistryKey tempReg1;
         #endregion
 
         #region Function
@@ -46,26 +45,7 @@ namespace antidll.valiHKCR
                 return;
             }
 
-            b = false;
-            tempvalStr = valiHkcrProgidCurver_R.GetValue("", "none").ToString();
-            if (tempvalStr.Equals("") || tempvalStr.Equals("none"))
-            {
-                b = true;
-            }
-            else
-            {
-                tempReg1 = valiHkcr_R.OpenSubKey(tempvalStr);
-                if (tempReg1 == null)
-                {
-                    b = true;
-                }
-            }
-
-            if (b)
-            {
-                regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, this.valiHkcr_key + @"\curver");
-                valiHkcr_R.DeleteSubKeyTree(this.valiHkcr_key + @"\curver", false);
-            }
+            deleteSubkeyNamingNoKey(valiHkcrProgidCurver_R, "curver", "");
         }
 
         /// <summary>

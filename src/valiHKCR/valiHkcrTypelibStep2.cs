@@ -1,5 +1,7 @@
 using Microsoft.Win32;
+using System;
 using System.Globalization;
+using System.IO;
 
 namespace antidll.valiHKCR
 {
@@ -56,6 +58,24 @@ namespace antidll.valiHKCR
                 valiHkcrTypelibStep1_R = valiHkcrTypelib_R.OpenSubKey(valiHkcrTypelibStep1_key, true);
                 valiHkcrTypelibStep1_R.DeleteSubKeyTree(valiHkcrTypelibStep2_key, false);
             }
+        }
+
+        /// <summary>
+        /// Deletes the win32 or win64 key named platformName when the file it names is missing and
+        /// the partner key names a file that exists; when neither file exists, both are left.
+        /// </summary>
+        protected void deleteBrokenPlatformKey(RegistryKey platform_R, RegistryKey partner_R, string platformName)
+        {
+            tempvalStr = Environment.ExpandEnvironmentVariables(platform_R.GetValue("", "none").ToString());
+            if (File.Exists(tempvalStr)) return;
+
+            if (partner_R == null) return;
+            tempvalStr = Environment.ExpandEnvironmentVariables(partner_R.GetValue("", "none").ToString());
+            if (!File.Exists(tempvalStr)) return;
+
+            regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrTypelibStep2_R, platformName);
+            valiHkcrTypelibStep2_R = valiHkcrTypelibStep1_R.OpenSubKey(valiHkcrTypelibStep2_key, true);
+            valiHkcrTypelibStep2_R.DeleteSubKeyTree(platformName, false);
         }
 
         /// <summary>

@@ -1,6 +1,4 @@
 using Microsoft.Win32;
-using System;
-using System.IO;
 
 namespace antidll.valiHKCR
 {
@@ -54,16 +52,7 @@ namespace antidll.valiHKCR
                 return;
             }
 
-            tempvalStr = Environment.ExpandEnvironmentVariables(valiHkcrTypelibStep2Win32_R.GetValue("", "none").ToString());
-            if (File.Exists(tempvalStr)) return;
-
-            if (valiHkcrTypelibStep2Win64_1.valiHkcrTypelibStep2Win64_R == null) return;
-            tempvalStr = Environment.ExpandEnvironmentVariables(valiHkcrTypelibStep2Win64_1.valiHkcrTypelibStep2Win64_R.GetValue("", "none").ToString());
-            if (!File.Exists(tempvalStr)) return;
-
-            regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrTypelibStep2_R, "win32");
-            valiHkcrTypelibStep2_R = valiHkcrTypelibStep1_R.OpenSubKey(valiHkcrTypelibStep2_key, true);
-            valiHkcrTypelibStep2_R.DeleteSubKeyTree("win32", false);
+            deleteBrokenPlatformKey(valiHkcrTypelibStep2Win32_R, valiHkcrTypelibStep2Win64_1.valiHkcrTypelibStep2Win64_R, "win32");
         }
 
         /// <summary>
