@@ -47,8 +47,7 @@ namespace antidll
         {
             foreach (string dir in Environment.GetEnvironmentVariable("PATH").Split(Path.PathSeparator))
             {
-                // Windows allows quoted PATH entries; the quotes would make Path.Combine throw.
-                if (File.Exists(Path.Combine(Environment.ExpandEnvironmentVariables(dir).Trim('"'), fileName)))
+                if (File.Exists(Path.Combine(Environment.ExpandEnvironmentVariables(dir), fileName)))
                 {
                     return true;
                 }

@@ -23,7 +23,7 @@ namespace antidll.Util_Class
         /// <summary>
         /// Separates the strings of a reg_multi_sz value in regValue.
         /// </summary>
-        public const string MultiStringSeparator = "|";
+        private const string multiStringSeparator = "|";
 
         private const string columns = "regKeyLarge TEXT, listNo TEXT, regKey TEXT, regName TEXT, regValue TEXT, regValueKind TEXT, memo1 TEXT, orderval INTEGER DEFAULT 0, regView TEXT";
 
@@ -143,14 +143,14 @@ namespace antidll.Util_Class
 
         /// <summary>
         /// The table text of a registry value: a DWORD as an unsigned decimal number, a multi-string
-        /// joined by MultiStringSeparator, binary data as hex text, anything else as its string.
+        /// joined by multiStringSeparator, binary data as hex text, anything else as its string.
         /// </summary>
         public static string getValueText(object value, RegistryValueKind kind)
         {
             switch (kind)
             {
                 case RegistryValueKind.DWord: return unchecked((uint)(int)value).ToString();
-                case RegistryValueKind.MultiString: return string.Join(MultiStringSeparator, (string[])value);
+                case RegistryValueKind.MultiString: return string.Join(multiStringSeparator, (string[])value);
                 case RegistryValueKind.Binary: return BitConverter.ToString((byte[])value).Replace("-", "").ToLower();
                 default: return value.ToString();
             }
@@ -159,7 +159,7 @@ namespace antidll.Util_Class
         /// <summary>
         /// The registry value of a row's text and kind name, the reverse of getValueText.
         /// </summary>
-        public static object getRegValue(string text, string kindName, out RegistryValueKind kind)
+        private static object getRegValue(string text, string kindName, out RegistryValueKind kind)
         {
             text = text ?? "";
             switch (kindName)
@@ -172,7 +172,7 @@ namespace antidll.Util_Class
                     return unchecked((int)long.Parse(text));
                 case "reg_multi_sz":
                     kind = RegistryValueKind.MultiString;
-                    return text.Split(new string[] { MultiStringSeparator }, StringSplitOptions.None);
+                    return text.Split(new string[] { multiStringSeparator }, StringSplitOptions.None);
                 case "reg_binary":
                     kind = RegistryValueKind.Binary;
                     byte[] data = new byte[text.Length / 2];

@@ -31,7 +31,6 @@ namespace antidll.valiHKCR
 
         #region  Field
         public RegistryKey valiHkcrProgidShell_R = null;
-        private RegistryKey tempReg1;
         #endregion
 
         #region Function
@@ -46,8 +45,6 @@ namespace antidll.valiHKCR
                 return;
             }
 
-            b = false;
-
             tempval = valiHkcrProgidShell_R.GetValue("");
             if (tempval == null)
             {
@@ -55,20 +52,7 @@ namespace antidll.valiHKCR
             }
 
             tempvalStr = tempval.ToString();
-            if (tempvalStr.Equals(""))
-            {
-                b = true;
-            }
-            else
-            {
-                tempReg1 = valiHkcrProgidShell_R.OpenSubKey(tempvalStr);
-                if (tempReg1 == null)
-                {
-                    b = true;
-                }
-            }
-
-            if (b)
+            if (tempvalStr.Equals("") || valiHkcrProgidShell_R.OpenSubKey(tempvalStr) == null)
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, this.valiHkcr_key + @"\shell");
                 valiHkcrProgidShell_R = valiHkcr_R.OpenSubKey(this.valiHkcr_key).OpenSubKey("shell", true);

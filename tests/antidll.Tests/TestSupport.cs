@@ -76,25 +76,10 @@ namespace antidll.Tests
         }
 
         /// <summary>
-        /// The number a counting query on the program's database returns.
+        /// Runs one SQL statement on the program's database, values given as @p0, @p1, ..., and
+        /// returns the first column of its first row, if any.
         /// </summary>
-        public static long Count(string sql)
-        {
-            sqliteManage.Instance();
-            using (SqliteConnection conn = new SqliteConnection("Data Source=" + sqliteManage.DatabasePath))
-            {
-                conn.Open();
-                using (SqliteCommand cmd = new SqliteCommand(sql, conn))
-                {
-                    return (long)cmd.ExecuteScalar();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Runs one SQL statement on the program's database, values given as @p0, @p1, ...
-        /// </summary>
-        public static void Execute(string sql, params object[] values)
+        public static object Execute(string sql, params object[] values)
         {
             sqliteManage.Instance();
             using (SqliteConnection conn = new SqliteConnection("Data Source=" + sqliteManage.DatabasePath))
@@ -106,7 +91,7 @@ namespace antidll.Tests
                     {
                         cmd.Parameters.AddWithValue("@p" + i, values[i] ?? DBNull.Value);
                     }
-                    cmd.ExecuteNonQuery();
+                    return cmd.ExecuteScalar();
                 }
             }
         }

@@ -69,7 +69,7 @@ namespace antidll.Tests
 
                 Assert.Empty(Registry.LocalMachine.OpenSubKey(oem).GetSubKeyNames());
                 Assert.NotNull(Registry.LocalMachine.OpenSubKey(control + "\\MediaProperties\\PrivateProperties\\DirectInput"));
-                Assert.Equal(2, TestSupport.Count("SELECT COUNT(*) FROM registryBackup WHERE regKeyLarge = 'hklmSystemControl' AND listNo = '13'"
+                Assert.Equal(2L, TestSupport.Execute("SELECT COUNT(*) FROM registryBackup WHERE regKeyLarge = 'hklmSystemControl' AND listNo = '13'"
                     + " AND ((regName = 'OEMName' AND regValue = 'Pad' AND regValueKind = 'reg_sz')"
                     + " OR (regName = 'Count' AND regValue = '2' AND regValueKind = 'reg_dword' AND regKey LIKE '%\\axes'))"));
             }
