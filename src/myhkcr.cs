@@ -161,14 +161,19 @@ namespace antidll
                 // so that they act on only one of the two passes.
                 is64operation = true;
                 errDesc = regFunc10();
+                // Empties the deferred lists, so the 32-bit pass does not queue each loop rule twice.
+                this.Loop1Arr = new ArrayList();
+                this.Loop2Arr = new ArrayList();
+                this.Loop3Arr = new ArrayList();
                 is64operation = false;
-                errDesc = regFunc10();
+                errDesc += regFunc10();
             }
 
             // Empties the deferred lists after both passes, so a later run does not repeat loop
             // rules from this one.
             this.Loop1Arr = new ArrayList();
             this.Loop2Arr = new ArrayList();
+            this.Loop3Arr = new ArrayList();
             return errDesc;
         }
 
@@ -623,12 +628,12 @@ namespace antidll
                             objstr = regkey.GetValue("","").ToString();
 
                             // An empty table value is filled from the curver default of the ProgID
-                            // named by this key's default value. If that curver has no default,
-                            // the row is skipped.
+                            // named by this key's default value. If that curver is missing or has
+                            // no default, the row is skipped.
                             if (srd.RegValue == null || srd.RegValue.Equals(""))
                             {
                                 regkey2 = hkcr.OpenSubKey(objstr + "\\curver");
-                                if (regkey2.GetValue("", "none").ToString().Equals("none"))
+                                if (regkey2 == null || regkey2.GetValue("", "none").ToString().Equals("none"))
                                 {
                                     continue;
                                 }
@@ -1248,7 +1253,12 @@ namespace antidll
                             // If the stored path is missing, tries the other system folder. For
                             // example, c:\windows\system32\x.dll becomes
                             // c:\windows\syswow64\x.dll, and the reverse. The value is rewritten,
-                            // lowercased, only when that other file exists.
+                            // lowercased, only when that other file exists. A row with no path is
+                            // skipped.
+                            if (objstr.Equals(""))
+                            {
+                                continue;
+                            }
                             fi = new FileInfo(objstr);
                             if (!fi.Exists)
                             {
@@ -1847,11 +1857,11 @@ namespace antidll
                 // first version listed there. For example, Version "1.0" with only "2.0" and "2.1"
                 // registered becomes "2.0". Nothing changes when the TypeLib is missing or has no
                 // versions.
-                if (loop2TotKey.OpenSubKey(key1 + "\\Version") != null && loop2TotKey.OpenSubKey(key1 + "\\TypeLib") != null)
+                regkey2 = loop2TotKey.OpenSubKey(key1 + "\\Version");
+                regkey3 = loop2TotKey.OpenSubKey(key1 + "\\TypeLib");
+                if (regkey2 != null && regkey3 != null)
                 {
 
-                    regkey2 = loop2TotKey.OpenSubKey(key1 + "\\Version");
-                    regkey3 = loop2TotKey.OpenSubKey(key1 + "\\TypeLib");
                     versionStr = regkey2.GetValue("", "none").ToString();
                     typelibStr = regkey3.GetValue("", "none").ToString();
 

@@ -52,6 +52,39 @@ namespace antidll.Tests
         }
 
         [Fact]
+        public void HkcrReportsAFailureOfThe64BitPass()
+        {
+            // Item 20 acts in the 64-bit pass only; without SystemFileAssociations it is skipped there.
+            Registry.ClassesRoot.DeleteSubKeyTree("SystemFileAssociations", false);
+            Assert.Contains("hkcr 20행에서 건너뛰었습니다", TestSupport.Start("hkcr", "20"));
+        }
+
+        [Fact]
+        public void HkcrTableItemsSkipARowWithoutValueAndGoOn()
+        {
+            Registry.ClassesRoot.CreateSubKey("antidlltest.file").SetValue("", "antidlltest.prog");
+            Registry.ClassesRoot.CreateSubKey("antidlltest.file2").Close();
+            TestSupport.AddRow("hkcr", 19, "antidlltest.file", "Name1", "", "reg_sz");
+            TestSupport.AddRow("hkcr", 19, "antidlltest.file2", "Name2", "v2", "reg_sz");
+            TestSupport.AddRow("hkcr", 51, "antidlltest.file2", "Path", "", "reg_sz");
+            try
+            {
+                // Row 1 of item 19 names a ProgID without curver; item 51's row finds no Path value.
+                string output = TestSupport.Start("hkcr", "19", "51");
+
+                Assert.DoesNotContain("건너뛰었습니다", output);
+                Assert.Null(Registry.ClassesRoot.OpenSubKey("antidlltest.file").GetValue("Name1"));
+                Assert.Equal("v2", Registry.ClassesRoot.OpenSubKey("antidlltest.file2").GetValue("Name2"));
+            }
+            finally
+            {
+                TestSupport.Execute("DELETE FROM registryTable");
+                Registry.ClassesRoot.DeleteSubKeyTree("antidlltest.file", false);
+                Registry.ClassesRoot.DeleteSubKeyTree("antidlltest.file2", false);
+            }
+        }
+
+        [Fact]
         public void AppidLoopDeletesNonGuidEntryWithoutAppidValue()
         {
             Registry.ClassesRoot.CreateSubKey("AppID\\antidlltest.exe").SetValue("RunAs", "x");
