@@ -76,7 +76,9 @@ namespace antidll.win10_registryFile
             msg2 = "";
             // Runs only the items that case 0 queued into loop4Arr, once for every subkey of
             // AppID. It returns an empty string when nothing was queued.
-            msg2 = loop4Step1(this.hkcr, hkcr.OpenSubKey("appid"));
+            RegistryKey appidKey = hkcr.OpenSubKey("appid");
+            msg2 = loop4Step1(this.hkcr, appidKey);
+            if (appidKey != null) appidKey.Close();
             msg += msg2;
             return msg;
         }
@@ -97,11 +99,14 @@ namespace antidll.win10_registryFile
             {
                 this.is64operation = true;
                 msg = regFunc10();
+                // The 32-bit pass queues item 0 again, so the queue of the 64-bit pass is emptied.
+                this.Loop4Arr = new ArrayList();
                 this.is64operation = false;
-                // This assignment replaces the report from the 64-bit pass, so only the 32-bit
-                // pass's messages reach the caller.
-                msg = regFunc10();
+                // The 32-bit pass's messages are added to those of the 64-bit pass.
+                msg += regFunc10();
             }
+            // Empties the queue after both passes, so a later run does not repeat this run's loop.
+            this.Loop4Arr = new ArrayList();
             return msg;
         }
 
@@ -168,7 +173,7 @@ namespace antidll.win10_registryFile
                                     // key.
                                     this.regUtilCls.setAdministratorsOwnerAndFullControl(appid, "{730BFCEC-E4BF-4D3A-9FBB-01DD132467A4}");
                                     appid.DeleteSubKeyTree("{730BFCEC-E4BF-4D3A-9FBB-01DD132467A4}", false);
-                                    hkcr.OpenSubKey("clsid", true).DeleteSubKeyTree("{E0F55444-C140-4EF4-BDA3-621554EDB573}", false);
+                                    clsid.DeleteSubKeyTree("{E0F55444-C140-4EF4-BDA3-621554EDB573}", false);
                                 }
                             }
                         }
@@ -214,6 +219,7 @@ namespace antidll.win10_registryFile
                                     }
                                     this.dcomClass.EditOrCreateACE2(regkey.Name, sqliteItem.RegName, sqliteItem.RegValue, opt);
                                 }
+                                regkey.Close();
                             }
                         }
                     }
@@ -292,6 +298,9 @@ namespace antidll.win10_registryFile
         /// </summary>
         private void initHKCRkey()
         {
+            // The keys of the previous item are no longer used.
+            if (clsid != null) clsid.Close();
+            if (appid != null) appid.Close();
             if (!this.is64operation)
             {
                 hkcr = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);

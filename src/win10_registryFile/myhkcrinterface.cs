@@ -75,7 +75,9 @@ namespace antidll.win10_registryFile
             msg2 = "";
             // Runs the queued case 0 validators for every subkey under Interface, after all
             // selected items have finished.
-            msg2 = loop4Step1(this.hkcr, hkcr.OpenSubKey("interface"));
+            RegistryKey interfaceKey = hkcr.OpenSubKey("interface");
+            msg2 = loop4Step1(this.hkcr, interfaceKey);
+            if (interfaceKey != null) interfaceKey.Close();
             msg += msg2;
             return msg;
         }
@@ -85,8 +87,8 @@ namespace antidll.win10_registryFile
             this.ItemScoreMode = false;
             string msg = "";
             this.cleanRegkeys();
-            // A 64-bit process runs both views, the 64-bit one first. Only the report from the
-            // last pass is returned.
+            // A 64-bit process runs both views, the 64-bit one first. The reports of both passes
+            // are returned.
             if (!Environment.Is64BitProcess)
             {
                 this.is64operation = false;
@@ -96,8 +98,10 @@ namespace antidll.win10_registryFile
             {
                 this.is64operation = true;
                 msg = regFunc10();
+                // The 32-bit pass queues item 0 again, so the queue of the 64-bit pass is emptied.
+                this.Loop4Arr = new ArrayList();
                 this.is64operation = false;
-                msg = regFunc10();
+                msg += regFunc10();
             }
             // The queue is cleared after both passes. Without this, later calls would validate the
             // same item again.
@@ -120,6 +124,9 @@ namespace antidll.win10_registryFile
 
         private void initHKCRkey()
         {
+            // The keys of the previous call are no longer used.
+            if (clsid != null) clsid.Close();
+            if (appid != null) appid.Close();
             if (!this.is64operation)
             {
                 hkcr = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);

@@ -90,19 +90,25 @@ namespace antidll.win10_registryFile
             msg2 = "";
             // The three loops run in this order: Charset (case 2), Codepage (case 6), Content Type
             // (case 7). Each runs only if its item was queued.
-            msg2 = loop1Step1(this.hkcr, hkcr.OpenSubKey("MIME\\Database\\Charset"));
+            RegistryKey loopKey = hkcr.OpenSubKey("MIME\\Database\\Charset");
+            msg2 = loop1Step1(this.hkcr, loopKey);
+            if (loopKey != null) loopKey.Close();
             msg += msg2;
-            msg2 = loop2Step1(this.hkcr, hkcr.OpenSubKey("MIME\\Database\\Codepage"));
+            loopKey = hkcr.OpenSubKey("MIME\\Database\\Codepage");
+            msg2 = loop2Step1(this.hkcr, loopKey);
+            if (loopKey != null) loopKey.Close();
             msg += msg2;
-            msg2 = loop3Step1(this.hkcr, hkcr.OpenSubKey("MIME\\Database\\Content Type"));
+            loopKey = hkcr.OpenSubKey("MIME\\Database\\Content Type");
+            msg2 = loop3Step1(this.hkcr, loopKey);
+            if (loopKey != null) loopKey.Close();
             msg += msg2;
             return msg;
         }
 
         /// <summary>
-        /// Neither this method nor regFunc10 clears loop1Arr, loop2Arr or loop3Arr. After the first
-        /// pass on a 64-bit process, the second pass finds the queued items still there and adds
-        /// them again.
+        /// A 64-bit process runs the 64-bit view and then the 32-bit view and returns the reports
+        /// of both. The loop queues are emptied after each pass, because each pass queues its loop
+        /// items again.
         /// </summary>
         public string regFunc1()
         {
@@ -118,11 +124,15 @@ namespace antidll.win10_registryFile
             {
                 this.is64operation = true;
                 msg = regFunc10();
+                this.Loop1Arr = new ArrayList();
+                this.Loop2Arr = new ArrayList();
+                this.Loop3Arr = new ArrayList();
                 this.is64operation = false;
-                // This result replaces the 64-bit pass report, so only the messages from the
-                // second pass are returned.
-                msg = regFunc10();
+                msg += regFunc10();
             }
+            this.Loop1Arr = new ArrayList();
+            this.Loop2Arr = new ArrayList();
+            this.Loop3Arr = new ArrayList();
             return msg;
         }
 
@@ -188,10 +198,12 @@ namespace antidll.win10_registryFile
                             {
                                 // Checking first means CreateSubKey is never called on a key that
                                 // already exists.
-                                if (regkey.OpenSubKey(ContentTypeAppend[i]) == null)
+                                regkey2 = regkey.OpenSubKey(ContentTypeAppend[i]);
+                                if (regkey2 == null)
                                 {
-                                    regkey.CreateSubKey(ContentTypeAppend[i]);
+                                    regkey2 = regkey.CreateSubKey(ContentTypeAppend[i]);
                                 }
+                                regkey2.Close();
                             }
                         }
                         break;
@@ -245,6 +257,7 @@ namespace antidll.win10_registryFile
                                 {
                                     regkey = hkcr.OpenSubKey(mykey, false);
                                     object regValue = regkey.GetValue("Content Type");
+                                    regkey.Close();
                                     if (regValue != null)
                                     {
                                         string regData = regValue.ToString();
@@ -311,7 +324,10 @@ namespace antidll.win10_registryFile
                                 // Each missing code page copies its contents from the 65001 entry
                                 // as a template. If 65001 is absent, the source passed to the copy
                                 // is null.
-                                regCopyCls.CopyRegkey(regkey3.OpenSubKey("65001"), regkey2);
+                                regkey4 = regkey3.OpenSubKey("65001");
+                                regCopyCls.CopyRegkey(regkey4, regkey2);
+                                regkey4.Close();
+                                regkey2.Close();
                             }
                         }
                         break;
@@ -388,6 +404,9 @@ namespace antidll.win10_registryFile
 
         private void initHKCRkey()
         {
+            // The keys of the previous call are no longer used.
+            if (clsid != null) clsid.Close();
+            if (appid != null) appid.Close();
             if (!this.is64operation)
             {
                 hkcr = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);

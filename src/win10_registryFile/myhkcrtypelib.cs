@@ -74,7 +74,9 @@ namespace antidll.win10_registryFile
 
             // The argument is taken from hkcr before loop3Step1 reopens it, so the loop walks the
             // TypeLib key of this same view.
-            result2 = loop3Step1(hkcr, hkcr.OpenSubKey("typelib"));
+            RegistryKey typelibKey = hkcr.OpenSubKey("typelib");
+            result2 = loop3Step1(hkcr, typelibKey);
+            if (typelibKey != null) typelibKey.Close();
             result += result2;
 
             return result;
@@ -82,7 +84,8 @@ namespace antidll.win10_registryFile
 
         /// <summary>
         /// A 32-bit process runs the 32-bit view only. A 64-bit process runs the 64-bit view and
-        /// then the 32-bit view, because TypeLib entries are kept apart per view.
+        /// then the 32-bit view, because TypeLib entries are kept apart per view, and returns the
+        /// reports of both.
         /// </summary>
         public string regFunc1()
         {
@@ -99,8 +102,10 @@ namespace antidll.win10_registryFile
             {
                 is64operation = true;
                 result = regFunc10();
+                // The 32-bit pass queues item 12 again, so the queue of the 64-bit pass is emptied.
+                Loop3Arr = new ArrayList();
                 is64operation = false;
-                result = regFunc10();
+                result += regFunc10();
             }
             // Clears the queued loop items so the next run starts with none.
             Loop3Arr = new ArrayList();
@@ -133,6 +138,9 @@ namespace antidll.win10_registryFile
         {
             //최초에 건들지 않지만 64비트에서
             //32비트와 64비트를 동시에 건들여야 하기때문에 init hkcru코드를 넣어준다
+            // The keys of the previous call are no longer used.
+            if (clsid != null) clsid.Close();
+            if (appid != null) appid.Close();
             if (!is64operation)
             {
                 hkcr = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32);
@@ -337,14 +345,14 @@ namespace antidll.win10_registryFile
 
                                 regUtilCls.setAdministratorsOwnerAndFullControl(regkey, key1);
                                 regkey2 = regkey.OpenSubKey(key1, true);
-                                regkey4 = regkey2.CreateSubKey("win64");
 
                                 // Lowercased because Replace is case-sensitive.
                                 // "C:\Windows\SysWOW64\x.tlb" becomes "c:\windows\syswow64\x.tlb",
                                 // and the win64 path becomes "c:\windows\system32\x.tlb". A
-                                // missing default value makes GetValue return null and throw, so
-                                // the item is reported as skipped.
+                                // missing default value makes GetValue return null and throw
+                                // before win64 is created, so the item is reported as skipped.
                                 objstr = regkey3.GetValue("").ToString().ToLower();
+                                regkey4 = regkey2.CreateSubKey("win64");
                                 string path1 = objstr.Replace("\\syswow64\\", "\\system32\\");
                                 regkey4.SetValue("", path1);
 
@@ -379,9 +387,9 @@ namespace antidll.win10_registryFile
 
                                 regUtilCls.setAdministratorsOwnerAndFullControl(regkey, key1);
                                 regkey2 = regkey.OpenSubKey(key1, true);
+                                objstr = regkey4.GetValue("").ToString().ToLower();
                                 regkey3 = regkey2.CreateSubKey("win32");
 
-                                objstr = regkey4.GetValue("").ToString().ToLower();
                                 // "c:\windows\system32\x.tlb" becomes "c:\windows\syswow64\x.tlb".
                                 string path1 = objstr.Replace("\\system32\\", "\\syswow64\\");
                                 regkey3.SetValue("", path1);
@@ -574,7 +582,9 @@ namespace antidll.win10_registryFile
                             valiHkcrTypelibStep2Win64_1.validationThis();
                         
                         }
+                        regkey3.Close();
                     }
+                    regkey2.Close();
                     break;
 
             }

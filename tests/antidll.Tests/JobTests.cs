@@ -1,11 +1,15 @@
+using System;
+using System.Collections;
+using System.Text.RegularExpressions;
 using antidll;
+using antidll.win10_registryFile;
 using Microsoft.Win32;
 using Xunit;
 
 namespace antidll.Tests
 {
     /// <summary>
-    /// One test a module, through the start, plus the scores and the usage error.
+    /// The modules' jobs, through the start or a module object, plus the scores and the usage error.
     /// </summary>
     [Collection("registry")]
     public class JobTests
@@ -67,6 +71,23 @@ namespace antidll.Tests
         }
 
         [Fact]
+        public void AppidRunEmptiesItsLoopQueue()
+        {
+            Registry.ClassesRoot.CreateSubKey("AppID").Close();
+            try
+            {
+                myhkcrappid appid = new myhkcrappid();
+                appid.NSelectArr = new ArrayList { 0 };
+                appid.regFunc1();
+                Assert.Empty(appid.Loop4Arr);
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("AppID", false);
+            }
+        }
+
+        [Fact]
         public void InterfaceLoopWrapsTypelibInBraces()
         {
             const string interfaceKey = "Interface\\{0A1D0000-0000-4000-8000-0000000000F0}";
@@ -75,6 +96,23 @@ namespace antidll.Tests
             {
                 TestSupport.Start("hkcrInterface", "0");
                 Assert.Equal("{abc}", Registry.ClassesRoot.OpenSubKey(interfaceKey + "\\TypeLib").GetValue(""));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree(interfaceKey, false);
+            }
+        }
+
+        [Fact]
+        public void InterfaceLoopChecksEachKeyOncePerPass()
+        {
+            const string interfaceKey = "Interface\\{0A1D0000-0000-4000-8000-0000000000F1}";
+            Registry.ClassesRoot.CreateSubKey(interfaceKey + "\\ProxyStubClsid32").Close();
+            try
+            {
+                string output = TestSupport.Start("hkcrInterface", "0");
+                Assert.Equal(Environment.Is64BitProcess ? 2 : 1,
+                    Regex.Matches(output, "valiHkcrInterfaceProxyStubClsid32 error1:").Count);
             }
             finally
             {
@@ -96,6 +134,34 @@ namespace antidll.Tests
             finally
             {
                 Registry.ClassesRoot.DeleteSubKeyTree("MIME", false);
+            }
+        }
+
+        /// <summary>
+        /// Item 5 fails only in the first pass (no 65001 entry to copy from); loops 2, 6 and 7 queue.
+        /// </summary>
+        [Fact]
+        public void MimeRunReportsTheFirstPassAndEmptiesItsQueues()
+        {
+            const string codePageKey = "SYSTEM\\CurrentControlSet\\Control\\Nls\\CodePage";
+            Registry.LocalMachine.CreateSubKey(codePageKey).SetValue("1250", "c_1250.nls");
+            foreach (string name in new[] { "Charset", "Codepage", "Content Type" })
+            {
+                Registry.ClassesRoot.CreateSubKey("MIME\\Database\\" + name).Close();
+            }
+            try
+            {
+                myhkcrmime mime = new myhkcrmime();
+                mime.NSelectArr = new ArrayList { 2, 5, 6, 7 };
+                Assert.Contains("hkcr mime 5행에서 건너뛰었습니다", mime.regFunc1());
+                Assert.Empty(mime.Loop1Arr);
+                Assert.Empty(mime.Loop2Arr);
+                Assert.Empty(mime.Loop3Arr);
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("MIME", false);
+                Registry.LocalMachine.DeleteSubKeyTree(codePageKey, false);
             }
         }
 

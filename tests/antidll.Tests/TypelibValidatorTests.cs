@@ -1,12 +1,13 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Microsoft.Win32;
 using Xunit;
 
 namespace antidll.Tests
 {
     /// <summary>
-    /// myhkcrtypelib item 12 run through the start on TypeLib entries seeded under HKCR.
+    /// myhkcrtypelib items 12 and 4 run through the start on TypeLib entries seeded under HKCR.
     /// </summary>
     [Collection("registry")]
     public class TypelibValidatorTests
@@ -73,6 +74,17 @@ namespace antidll.Tests
                 File.Delete(existing);
                 Environment.SetEnvironmentVariable("ANTIDLL_TYPELIB_DIR", null);
             }
+        }
+
+        /// <summary>
+        /// Item 4 fails in each pass when its TypeLib entry is absent; each pass's skip is reported.
+        /// </summary>
+        [Fact]
+        public void RunReportsTheSkipsOfBothPasses()
+        {
+            Registry.ClassesRoot.CreateSubKey("TypeLib").Close();
+            string output = TestSupport.Start("hkcrTypelib", "4");
+            Assert.Equal(Environment.Is64BitProcess ? 2 : 1, Regex.Matches(output, "hkcr typelib 4행에서 건너뛰었습니다").Count);
         }
     }
 }
