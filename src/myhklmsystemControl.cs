@@ -42,8 +42,9 @@ namespace antidll {
         /// and leave itemScore at whatever value it already held.
         /// </summary>
         public void regFunc(int nSelect) {
-            // Temporary keys are cleared before the switch and closed after it. If a case throws,
-            // the closeTempRegkeys call at the end is skipped.
+            // Temporary keys are closed and cleared before the switch and closed after it. If a case
+            // throws, the keys it left open are closed here on the next call.
+            closeTempRegkeys();
             cleanRegkeys();
             regKeyLarge = "hklmSystemControl";
             // Records the group name and case number with the SQLite helper before anything is
@@ -65,6 +66,7 @@ namespace antidll {
                             if (objstr.Equals("none") || objstr.Equals("")) {
                                 regkey2.SetValue("Name","none");
                             }
+                            regkey2.Close();
                         }
 
                         ArrayList a1 = new ArrayList();
@@ -86,6 +88,7 @@ namespace antidll {
                                 }
                                 regkey2.SetValue("Name", newStr);
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -124,8 +127,10 @@ namespace antidll {
                                 if (objstr.Trim().Equals("")) {
                                    regkey3 = regkey.OpenSubKey(strname1, true);
                                     regkey3.DeleteValue("Default Service", false);
+                                    regkey3.Close();
                                 }
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -166,9 +171,8 @@ namespace antidll {
                                 a1.Add(name1);
                             }
                         }
-                        // Sorts with the default string comparer. For example, ".EXE;.BAT;.EXE;"
-                        // is written back as ".BAT;.EXE".
-                        a1.Sort();
+                        // The first occurrence keeps its place, so the lookup order stays. For
+                        // example, ".EXE;.BAT;.EXE;" is written back as ".EXE;.BAT".
                         {
                         
                             string newStr = "";
@@ -223,6 +227,7 @@ namespace antidll {
                                 }
                                 regkey2.SetValue("", newStr);
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -363,6 +368,7 @@ namespace antidll {
                             if (!(name1.Equals("Configuration") || name1.Equals("Properties"))) {
                                 regkey2 = regkey.OpenSubKey(name1, true);
                                 regkey2.DeleteValue("AssociatedFilters", false);
+                                regkey2.Close();
                             }
 
                         }
@@ -594,10 +600,12 @@ namespace antidll {
                                     // writing, because the first read-only handle cannot set
                                     // values.
                                     regUtilCls.setAdministratorsOwnerAndFullControl(regkey, name1);
+                                    regkey2.Close();
                                     regkey2 = regkey.OpenSubKey(name1,true);
                                     regkey2.SetValue(name2, 0, RegistryValueKind.DWord);
                                 }
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -623,6 +631,7 @@ namespace antidll {
                             if (objstr.Equals("none")) {
                                 regkey2.SetValue("Status", 0, RegistryValueKind.DWord);
                             }
+                            regkey2.Close();
                         }
                         
                     }
@@ -646,9 +655,11 @@ namespace antidll {
                             regkey2 = regkey.OpenSubKey(name1);
                             objstr = regkey2.GetValue("NoDisplayClass","none").ToString();
                             if (!objstr.Equals("none")) {
+                                regkey2.Close();
                                 regkey2 = regkey.OpenSubKey(name1,true);
                                 regkey2.DeleteValue("NoDisplayClass",false);
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -665,6 +676,7 @@ namespace antidll {
                             row1.RegKey = row1.RegKey.Replace("HKEY_LOCAL_MACHINE\\", "");
                             regkey = hklm.OpenSubKey(row1.RegKey);
                             if (regkey != null) {
+                                regkey.Close();
                                 regkey = hklm.OpenSubKey(row1.RegKey,true);
                                 regsec1 = regkey.GetAccessControl();
                                 // Memo1 is used as the account name. SetAccessRule replaces that
@@ -673,7 +685,7 @@ namespace antidll {
                                 accrule1 = new RegistryAccessRule(row1.Memo1, RegistryRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow);
                                 regsec1.SetAccessRule(accrule1);
                                 regkey.SetAccessControl(regsec1);
-
+                                regkey.Close();
                             }
 
                         }
@@ -698,6 +710,7 @@ namespace antidll {
                                 // form.
                                 regkey2.SetValue("osvc", new byte[2], RegistryValueKind.Binary);
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -731,7 +744,7 @@ namespace antidll {
                         foreach (String strname1 in regkey.GetSubKeyNames()) {
                             regkey2 = regkey.OpenSubKey(strname1, true);
                             objstr = regkey2.GetValue("Class", "none").ToString();
-                            // Unlike cases 0 and 6, every name is recorded in a1, including the
+                            // As in cases 0 and 6, every name is recorded in a1, including the
                             // renamed ones, so later duplicates skip suffixes already used. For
                             // example, three "Ports" entries become Ports, Ports2 and Ports3.
                             if (strUtil.getStringarr(objstr, a1)) {
@@ -746,6 +759,7 @@ namespace antidll {
                             } else {
                                 a1.Add(objstr);
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -833,15 +847,21 @@ namespace antidll {
                             objstr = regkey2.GetValue("Layout Text").ToString();
                             
                             // Duplicates are found case-insensitively through the lowercased copy.
-                            // Each later duplicate gets "_2" appended to its original text.
+                            // Each later duplicate gets the first free suffix from "_2" on.
                             newStr = objstr.ToLower();
                             if (a1.Contains(newStr)) {
+                                int n1 = 2;
+                                while (a1.Contains(newStr + "_" + n1)) {
+                                    n1++;
+                                }
+                                regkey2.Close();
                                 regkey2 = regkey.OpenSubKey(name1, true);
-                                regkey2.SetValue("Layout Text", objstr + "_2");
-                                a1.Add(newStr + "_2");
+                                regkey2.SetValue("Layout Text", objstr + "_" + n1);
+                                a1.Add(newStr + "_" + n1);
                             } else {
                                 a1.Add(newStr);
                             }
+                            regkey2.Close();
                         }
                     }
                     break;
@@ -898,15 +918,10 @@ namespace antidll {
                             beforeStrarr.Add(name1);
                         }
 
-                        // All DosKeybCodes and DosKeybIDs values are cleared before the code table
-                        // is rebuilt.
+                        // All DosKeybCodes values are cleared before the code table is rebuilt.
+                        // DosKeybIDs is not rebuilt, so it is kept.
                         foreach (var name1 in regkey2.GetValueNames()) {
                             regkey2.DeleteValue(name1,false);
-                        }
-
-                        regkey3 = hklm.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Keyboard Layout\\DosKeybIDs", true);
-                        foreach (var name1 in regkey3.GetValueNames()) {
-                            regkey3.DeleteValue(name1, false);
                         }
 
                         {
@@ -1082,6 +1097,7 @@ namespace antidll {
                                     regkey2.SetValue("NoiseFile", "noise.dat");
                                 }
                             }
+                            regkey2.Close();
                         }
                     }
                     break;

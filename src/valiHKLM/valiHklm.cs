@@ -111,8 +111,10 @@ namespace antidll.valiHKLM
         public void loadSoftware_Microsoft_WIndows_AppPaths(RegistryKey valiHklm_R1, string key1)
         {
 
-            // The reset comes first, so a failed open below leaves the field null and
-            // validationThis does nothing.
+            // The previous entry's keys are closed and the reset comes first, so a failed open
+            // below leaves the field null and validationThis does nothing.
+            if (valiSoftware_Microsoft_WIndows_AppPaths_R != null) valiSoftware_Microsoft_WIndows_AppPaths_R.Close();
+            if (valiSoftware_Microsoft_WIndows_AppPaths_Root != null) valiSoftware_Microsoft_WIndows_AppPaths_Root.Close();
             this.valiSoftware_Microsoft_WIndows_AppPaths_R = null;
             load1(valiHklm_R1);
             this.valiSoftware_Microsoft_WIndows_AppPaths_key = key1;

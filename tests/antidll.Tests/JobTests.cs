@@ -140,6 +140,27 @@ namespace antidll.Tests
         }
 
         [Fact]
+        public void SystemControlCountryRebuildsCodesAndKeepsKeyboardIds()
+        {
+            const string layoutKey = "SYSTEM\\CurrentControlSet\\Control\\Keyboard Layout";
+            const string layoutsKey = "SYSTEM\\CurrentControlSet\\Control\\Keyboard Layouts";
+            Registry.LocalMachine.CreateSubKey(layoutsKey + "\\00000409").SetValue("Layout Text", "US");
+            Registry.LocalMachine.CreateSubKey(layoutKey + "\\DosKeybCodes").SetValue("00000409", "us");
+            Registry.LocalMachine.CreateSubKey(layoutKey + "\\DosKeybIDs").SetValue("00000409", "103");
+            try
+            {
+                TestSupport.Start("hklmSystemControl", "44");
+                Assert.Equal("en", Registry.LocalMachine.OpenSubKey(layoutKey + "\\DosKeybCodes").GetValue("00000409"));
+                Assert.Equal("103", Registry.LocalMachine.OpenSubKey(layoutKey + "\\DosKeybIDs").GetValue("00000409"));
+            }
+            finally
+            {
+                Registry.LocalMachine.DeleteSubKeyTree(layoutKey, false);
+                Registry.LocalMachine.DeleteSubKeyTree(layoutsKey, false);
+            }
+        }
+
+        [Fact]
         public void UnknownModuleOrItemIsAUsageError()
         {
             int exitCode;
