@@ -82,6 +82,7 @@ namespace antidll.valiHKCR
         /// </summary>
         new public void load1(RegistryKey valiHkcr_R1)
         {
+            if (this.valiHkcrAppid_R != null) this.valiHkcrAppid_R.Close();
             this.valiHkcrAppid_R = null;
             this.valiHkcr_R = valiHkcr_R1;
             valiHkcrAppid_R = valiHkcr_R.OpenSubKey("appid");
@@ -126,6 +127,7 @@ namespace antidll.valiHKCR
                     // Ownership is taken, then the key is reopened writable, because load1 opened
                     // it read-only.
                     regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrAppid_R, valiHkcrAppidGuid_key);
+                    valiHkcrAppidGuid_R.Close();
                     valiHkcrAppidGuid_R = valiHkcrAppid_R.OpenSubKey(valiHkcrAppidGuid_key , true);
                     valiHkcrAppidGuid_R.DeleteValue(key1, false);
                 }
@@ -133,6 +135,7 @@ namespace antidll.valiHKCR
             foreach (string key1 in valiHkcrAppidGuid_R.GetSubKeyNames())
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrAppid_R, valiHkcrAppidGuid_key);
+                valiHkcrAppidGuid_R.Close();
                 valiHkcrAppidGuid_R = valiHkcrAppid_R.OpenSubKey(valiHkcrAppidGuid_key , true);
                 valiHkcrAppidGuid_R.DeleteSubKeyTree(key1, false);
             }
@@ -140,6 +143,7 @@ namespace antidll.valiHKCR
         }
         public void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrAppid_R1, string valiHkcrAppidGuid_key1)
         {
+            if (this.valiHkcrAppidGuid_R != null) this.valiHkcrAppidGuid_R.Close();
             this.valiHkcrAppidGuid_R = null;
             // Names not wrapped in braces leave the key null, so validationThis does nothing for
             // them.
@@ -182,11 +186,12 @@ namespace antidll.valiHKCR
         new public void validationThis()
         {
             if (valiHkcrAppidNonGuid_R == null) return;
-            tempvalStr = valiHkcrAppid_R.GetValue("", "none").ToString();
+            tempvalStr = valiHkcrAppidNonGuid_R.GetValue("", "none").ToString();
             if (!tempvalStr.Equals("none"))
             {
-                regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrAppid_R, valiHkcrAppid_key);
-                valiHkcrAppidNonGuid_R = valiHkcrAppid_R.OpenSubKey(valiHkcrAppid_key , true);
+                regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrAppid_R, valiHkcrAppidNonGuid_key);
+                valiHkcrAppidNonGuid_R.Close();
+                valiHkcrAppidNonGuid_R = valiHkcrAppid_R.OpenSubKey(valiHkcrAppidNonGuid_key , true);
                 valiHkcrAppidNonGuid_R.DeleteValue("", false);
             }
 
@@ -215,6 +220,7 @@ namespace antidll.valiHKCR
             {
                 deleteThisKey(); return;
             }
+            tempReg1.Close();
 
             if (!System.Guid.TryParse(guidKey, out guid_1))
             {
@@ -225,6 +231,7 @@ namespace antidll.valiHKCR
             foreach (string key1 in valiHkcrAppidNonGuid_R.GetSubKeyNames())
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrAppid_R, valiHkcrAppidNonGuid_key);
+                valiHkcrAppidNonGuid_R.Close();
                 valiHkcrAppidNonGuid_R = valiHkcrAppid_R.OpenSubKey(valiHkcrAppidNonGuid_key , true);
                 valiHkcrAppidNonGuid_R.DeleteSubKeyTree(key1, false);
             }
@@ -240,6 +247,7 @@ namespace antidll.valiHKCR
 
         public void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrAppid_R1, string valiHkcrAppidNonGuid_key1)
         {
+            if (this.valiHkcrAppidNonGuid_R != null) this.valiHkcrAppidNonGuid_R.Close();
             this.valiHkcrAppidNonGuid_R = null;
             // Brace-wrapped names belong to valiHkcrAppidGuid. The key stays null, so
             // validationThis returns at once.

@@ -69,6 +69,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrApplications(RegistryKey valiHkcr_R1, String valiHkcrApplications_key1)
         {
+            if (valiHkcrApplications_R != null) valiHkcrApplications_R.Close();
             valiHkcrApplications_R = null;
 
             load1(valiHkcr_R1);
@@ -76,6 +77,7 @@ namespace antidll.valiHKCR
             valiHkcrApplications_key = valiHkcrApplications_key1;
 
             // Opened writable because validationKey deletes subtrees directly from this key.
+            if (valiHkcrApplications_Root != null) valiHkcrApplications_Root.Close();
             valiHkcrApplications_Root = valiHkcr_R.OpenSubKey("Applications", true);
 
             // These names are compared case-sensitively. "notepad.exe" gets the ownership calls;
@@ -112,7 +114,9 @@ namespace antidll.valiHKCR
             {   
                 //체크리스트 만들기
                 tempReg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Explorer\FileAssociation");
-                hostappsArr = tempReg.GetValue("HostApps").ToString().Split(';');
+                // An absent key or HostApps value gives an empty list.
+                hostappsArr = (tempReg == null ? "" : tempReg.GetValue("HostApps", "")).ToString().Split(';');
+                if (tempReg != null) tempReg.Close();
                 hostappsList = new ArrayList();
                 foreach (String tempHostapps in hostappsArr)
                 {
@@ -187,10 +191,13 @@ namespace antidll.valiHKCR
             }
 
             tempReg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths");
-            if (tempReg.OpenSubKey(valiHkcrApplications_key) != null)
+            c = tempReg == null ? null : tempReg.OpenSubKey(valiHkcrApplications_key);
+            if (c != null)
             {
                 isDeletePath = false;
+                c.Close();
             }
+            if (tempReg != null) tempReg.Close();
 
             return isDeletePath;
         }

@@ -60,12 +60,14 @@ namespace antidll.valiHKCR
                         {
                             // Every repair reopens the extension key writable from the root,
                             // because the handle opened in load1 is read-only.
+                            valiHkcrExtensions_R.Close();
                             valiHkcrExtensions_R = this.valiHkcr_R.OpenSubKey(valiHkcr_key, true);
                             valiHkcrExtensions_R.DeleteValue(a,false);
                             continue;
                         }
                         if (tempvalStr.Equals(""))
                         {
+                            valiHkcrExtensions_R.Close();
                             valiHkcrExtensions_R = this.valiHkcr_R.OpenSubKey(valiHkcr_key, true);
                             valiHkcrExtensions_R.DeleteValue(a, false);
                             continue;
@@ -75,20 +77,24 @@ namespace antidll.valiHKCR
                         tempReg1 = valiHkcr_R.OpenSubKey(tempvalStr);
                         if (tempReg1 == null)
                         {
+                            valiHkcrExtensions_R.Close();
                             valiHkcrExtensions_R = this.valiHkcr_R.OpenSubKey(valiHkcr_key, true);
                             valiHkcrExtensions_R.DeleteValue(a, false);
                             continue;
                         }
+                        tempReg1.Close();
                     }                                     
                 }
                 else if (a.Equals("NoOpenWith"))
                 {
+                    valiHkcrExtensions_R.Close();
                     valiHkcrExtensions_R = this.valiHkcr_R.OpenSubKey(valiHkcr_key, true);
                     valiHkcrExtensions_R.DeleteValue(a, false);
                     continue;
                 }
                 else if (a.ToLower().Equals("ContentType".ToLower()))
                 {
+                    valiHkcrExtensions_R.Close();
                     valiHkcrExtensions_R = this.valiHkcr_R.OpenSubKey(valiHkcr_key, true);
                     valiHkcrExtensions_R.DeleteValue(a, false);
                     valiHkcrExtensions_R.SetValue("Content Type", tempval.ToString());
@@ -107,6 +113,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void load1(RegistryKey valiHkcr_R1,string key1)
         {
+            if (this.valiHkcrExtensions_R != null) this.valiHkcrExtensions_R.Close();
             this.valiHkcrExtensions_R = null;
 
             if (!key1.StartsWith(".")) return;

@@ -57,6 +57,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrExtensionsShell(RegistryKey valiHkcr_R1,string key1)
         {
+            if (valiHkcrExtensionsShell_R != null) valiHkcrExtensionsShell_R.Close();
             valiHkcrExtensionsShell_R = null;
             this.load1(valiHkcr_R1,key1);
             
@@ -96,14 +97,20 @@ namespace antidll.valiHKCR
                     b=true;
                     System.Console.WriteLine("HkcrExtensionsShell:" + this.valiHkcr_key);
                 }
+                else
+                {
+                    tempReg1.Close();
+                }
             }
 
             if (b)
             {
                 // Ownership is set on "<ext>\shell" relative to the root. shell is then reopened
-                // writable through the extension key, and the false flag ignores an absent value.
+                // writable through the extension key that load1 opened, and the false flag ignores
+                // an absent value.
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, this.valiHkcr_key + "\\shell");
-                valiHkcrExtensionsShell_R = valiHkcr_R.OpenSubKey(this.valiHkcr_key).OpenSubKey("shell", true);
+                valiHkcrExtensionsShell_R.Close();
+                valiHkcrExtensionsShell_R = valiHkcrExtensions_R.OpenSubKey("shell", true);
                 valiHkcrExtensionsShell_R.DeleteValue("", false);
             }
 

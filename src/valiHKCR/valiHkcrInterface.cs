@@ -53,6 +53,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void load1(RegistryKey valiHkcr_R1, string key1)
         {
+            if (this.valiHkcrInterface_R != null) this.valiHkcrInterface_R.Close();
             this.valiHkcrInterface_R = null;
 
             this.valiHkcr_R = valiHkcr_R1;

@@ -79,6 +79,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadInterfaceProxyStubClsid32(RegistryKey valiHkcr_R1,string key1)
         {
+            if (valiHkcrInterfaceProxyStubClsid32_R != null) valiHkcrInterfaceProxyStubClsid32_R.Close();
             valiHkcrInterfaceProxyStubClsid32_R = null;
             this.load1(valiHkcr_R1,key1);
 

@@ -45,6 +45,7 @@ namespace antidll.valiHKCR
             if (tempvalStr.Equals("none"))
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(this.valiHkcrInterface_R, "TypeLib");
+                this.valiHkcrInterfaceTypelib_R.Close();
                 this.valiHkcrInterfaceTypelib_R = valiHkcrInterface_R.OpenSubKey("TypeLib",true);
                 // The delete path is rebuilt from interfaceKey, which loadInterfaceTypelib sets to
                 // the same key1 it passes to load1.
@@ -62,6 +63,7 @@ namespace antidll.valiHKCR
                     if (tempvalStr.Trim().Equals(""))
                     {
                         regUtilCls.setAdministratorsOwnerAndFullControl(this.valiHkcrInterface_R, "TypeLib");
+                        this.valiHkcrInterfaceTypelib_R.Close();
                         this.valiHkcrInterfaceTypelib_R = valiHkcrInterface_R.OpenSubKey("TypeLib", true);
                         valiHkcr_R.DeleteSubKeyTree("interface\\" + this.interfaceKey + "\\TypeLib");
                     }
@@ -76,6 +78,7 @@ namespace antidll.valiHKCR
                             tempvalStr = tempvalStr.Replace("{", "").Replace("}", "");
                             tempvalStr = "{" + tempvalStr + "}";
                             regUtilCls.setAdministratorsOwnerAndFullControl(this.valiHkcrInterface_R, "TypeLib");
+                            this.valiHkcrInterfaceTypelib_R.Close();
                             this.valiHkcrInterfaceTypelib_R = valiHkcrInterface_R.OpenSubKey("TypeLib", true);
                             this.valiHkcrInterfaceTypelib_R.SetValue(a, tempvalStr);
                         } 
@@ -87,6 +90,7 @@ namespace antidll.valiHKCR
 
         public void loadInterfaceTypelib(Microsoft.Win32.RegistryKey valiHkcr_R1, string key1)
         {
+            if (valiHkcrInterfaceTypelib_R != null) valiHkcrInterfaceTypelib_R.Close();
             valiHkcrInterfaceTypelib_R = null;
             this.load1(valiHkcr_R1, key1);
             // interfaceKey must be set here because both delete paths rebuild the TypeLib path

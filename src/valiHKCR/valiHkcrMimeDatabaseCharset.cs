@@ -68,9 +68,12 @@ namespace antidll.valiHKCR
 
         public void load1(Microsoft.Win32.RegistryKey valiHkcr_R1, Microsoft.Win32.RegistryKey valiHkcrMimeDatabaseCharset_R1, string valiHkcrMimeDatabaseCharset_key1)
         {
+            if (this.valiHkcrMimeDatabaseCharset_R != null) this.valiHkcrMimeDatabaseCharset_R.Close();
             this.valiHkcrMimeDatabaseCharset_R = null;
             this.valiHkcr_R = valiHkcr_R1;
 
+            if (this.valiHkcrMime_R != null) this.valiHkcrMime_R.Close();
+            if (this.valiHkcrMimeDatabase_R != null) this.valiHkcrMimeDatabase_R.Close();
             this.valiHkcrMime_R = this.valiHkcr_R.OpenSubKey("Mime");
             this.valiHkcrMimeDatabase_R = this.valiHkcrMime_R.OpenSubKey("Database");
 

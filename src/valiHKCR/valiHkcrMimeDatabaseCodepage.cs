@@ -78,9 +78,12 @@ namespace antidll.valiHKCR
 
         public void load1(Microsoft.Win32.RegistryKey valiHkcr_R1, Microsoft.Win32.RegistryKey valiHkcrMimeDatabaseCodepage_R1, string valiHkcrMimeDatabaseCodepage_key1)
         {
+            if (this.valiHkcrMimeDatabaseCodepage_R != null) this.valiHkcrMimeDatabaseCodepage_R.Close();
             this.valiHkcrMimeDatabaseCodepage_R = null;
             this.valiHkcr_R = valiHkcr_R1;
 
+            if (this.valiHkcrMime_R != null) this.valiHkcrMime_R.Close();
+            if (this.valiHkcrMimeDatabase_R != null) this.valiHkcrMimeDatabase_R.Close();
             this.valiHkcrMime_R = this.valiHkcr_R.OpenSubKey("Mime");
             this.valiHkcrMimeDatabase_R = this.valiHkcrMime_R.OpenSubKey("Database");
 
@@ -94,7 +97,9 @@ namespace antidll.valiHKCR
             // names are case-insensitive.
             if (charsetHT.Count == 0)
             {
-                string[] charsetTmp_arr = valiHkcrMimeDatabase_R.OpenSubKey("charset").GetSubKeyNames();
+                c = valiHkcrMimeDatabase_R.OpenSubKey("charset");
+                string[] charsetTmp_arr = c.GetSubKeyNames();
+                c.Close();
                 foreach (string a in charsetTmp_arr)
                 {
                     charsetHT.Add(a.ToLower(), a);

@@ -45,8 +45,9 @@ namespace antidll.valiHKCR
                 return;
             }
 
-            // The key-name check runs before the value checks.
+            // The key-name check runs before the value checks, and a deleted entry has none left.
             validationThisKey();
+            if (isDelete) return;
             string[] valuenames;
             valuenames = valiHkcrMimeDatabaseContentType_R.GetValueNames();
             foreach (string a in valuenames)
@@ -61,6 +62,7 @@ namespace antidll.valiHKCR
                         // Every Extension value is removed, after ownership is set on the entry
                         // and it is reopened writable.
                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrMimeDatabaseContentType_Root,valiHkcrMimeDatabaseContentType_key);
+                        valiHkcrMimeDatabaseContentType_R.Close();
                         valiHkcrMimeDatabaseContentType_R = valiHkcrMimeDatabaseContentType_Root.OpenSubKey(this.valiHkcrMimeDatabaseContentType_key,true);
                         valiHkcrMimeDatabaseContentType_R.DeleteValue(a, false);
                     }
@@ -69,6 +71,7 @@ namespace antidll.valiHKCR
                         // Ownership is set and the entry reopened writable even when the CLSID
                         // exists. The value is removed only when clsid\<value> is absent.
                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrMimeDatabaseContentType_Root, valiHkcrMimeDatabaseContentType_key);
+                        valiHkcrMimeDatabaseContentType_R.Close();
                         valiHkcrMimeDatabaseContentType_R = valiHkcrMimeDatabaseContentType_Root.OpenSubKey(this.valiHkcrMimeDatabaseContentType_key, true);
 
                         // The value was lowercased, but the lookup still matches because key names
@@ -78,6 +81,10 @@ namespace antidll.valiHKCR
                         {
                             valiHkcrMimeDatabaseContentType_R.DeleteValue(a, false);
                         }
+                        else
+                        {
+                            c.Close();
+                        }
                     }
                 }
             }
@@ -86,9 +93,12 @@ namespace antidll.valiHKCR
 
         public void load1(Microsoft.Win32.RegistryKey valiHkcr_R1, Microsoft.Win32.RegistryKey valiHkcrMimeDatabaseContentType_R1, string valiHkcrMimeDatabaseContentType_key1)
         {
+            if (this.valiHkcrMimeDatabaseContentType_R != null) this.valiHkcrMimeDatabaseContentType_R.Close();
             this.valiHkcrMimeDatabaseContentType_R = null;
             this.valiHkcr_R = valiHkcr_R1;
 
+            if (this.valiHkcrMime_R != null) this.valiHkcrMime_R.Close();
+            if (this.valiHkcrMimeDatabase_R != null) this.valiHkcrMimeDatabase_R.Close();
             this.valiHkcrMime_R = this.valiHkcr_R.OpenSubKey("Mime");
             this.valiHkcrMimeDatabase_R = this.valiHkcrMime_R.OpenSubKey("Database");
 
@@ -108,11 +118,13 @@ namespace antidll.valiHKCR
             isDelete = false;
             if (!this.valiHkcrMimeDatabaseContentType_key.Contains("/"))
             {
+                isDelete = true;
                 // Deletion goes through a writable "MIME\Database\Content Type" opened from
                 // valiHkcr_R, which replaces the root passed to load1. The false flag ignores a
                 // subtree that is already missing.
                 valiHkcrMimeDatabaseContentType_Root = valiHkcr_R.OpenSubKey("MIME\\Database\\Content Type", true);
                 valiHkcrMimeDatabaseContentType_Root.DeleteSubKeyTree(this.valiHkcrMimeDatabaseContentType_key,false);
+                valiHkcrMimeDatabaseContentType_Root.Close();
                 return;
             }
 
@@ -145,6 +157,7 @@ namespace antidll.valiHKCR
             {
                 valiHkcrMimeDatabaseContentType_Root = valiHkcr_R.OpenSubKey("MIME\\Database\\Content Type", true);
                 valiHkcrMimeDatabaseContentType_Root.DeleteSubKeyTree(this.valiHkcrMimeDatabaseContentType_key,false);
+                valiHkcrMimeDatabaseContentType_Root.Close();
             }
         }
 

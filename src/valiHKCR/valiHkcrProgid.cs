@@ -65,6 +65,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void load1(RegistryKey valiHkcr_R1, string key1)
         {
+            if (this.valiHkcrProgid_R != null) this.valiHkcrProgid_R.Close();
             this.valiHkcrProgid_R = null;
 
             if (key1.StartsWith(".")) return;
@@ -97,11 +98,13 @@ namespace antidll.valiHKCR
         private void createSubkeyAndDeleteVal(string val1)
         {
             regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, valiHkcr_key);
+            valiHkcrProgid_R.Close();
             valiHkcrProgid_R = valiHkcr_R.OpenSubKey(valiHkcr_key, true);
             // Ownership is left alone when the subkey is missing; CreateSubKey then creates it.
             regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrProgid_R, val1);
             tempReg1 = valiHkcrProgid_R.CreateSubKey(val1);
             tempReg1.SetValue("", tempvalStr);
+            tempReg1.Close();
             valiHkcrProgid_R.DeleteValue(val1, false);
         }
         #endregion

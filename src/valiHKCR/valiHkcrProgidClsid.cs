@@ -53,6 +53,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrProgidClsid(RegistryKey valiHkcr_R1, string key1)
         {
+            if (valiHkcrProgidClsid_R != null) valiHkcrProgidClsid_R.Close();
             valiHkcrProgidClsid_R = null;
             this.load1(valiHkcr_R1, key1);
 

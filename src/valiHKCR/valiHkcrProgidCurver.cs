@@ -53,6 +53,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrProgidCurver(RegistryKey valiHkcr_R1, string key1)
         {
+            if (valiHkcrProgidCurver_R != null) valiHkcrProgidCurver_R.Close();
             valiHkcrProgidCurver_R = null;
             this.load1(valiHkcr_R1, key1);
 

@@ -55,7 +55,8 @@ namespace antidll.valiHKCR
             if (tempvalStr.Equals("") || valiHkcrProgidShell_R.OpenSubKey(tempvalStr) == null)
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, this.valiHkcr_key + @"\shell");
-                valiHkcrProgidShell_R = valiHkcr_R.OpenSubKey(this.valiHkcr_key).OpenSubKey("shell", true);
+                valiHkcrProgidShell_R.Close();
+                valiHkcrProgidShell_R = valiHkcrProgid_R.OpenSubKey("shell", true);
                 valiHkcrProgidShell_R.DeleteValue("", false);
             }
         }
@@ -65,6 +66,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadProgidShell(RegistryKey valiHkcr_R1, string key1)
         {
+            if (valiHkcrProgidShell_R != null) valiHkcrProgidShell_R.Close();
             valiHkcrProgidShell_R = null;
             this.load1(valiHkcr_R1, key1);
 

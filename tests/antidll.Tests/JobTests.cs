@@ -1,4 +1,5 @@
 using antidll;
+using antidll.win10_registryFile;
 using Microsoft.Win32;
 using Xunit;
 
@@ -67,6 +68,54 @@ namespace antidll.Tests
         }
 
         [Fact]
+        public void AppidLoopRemovesNonGuidEntryDefaultAndSubkeys()
+        {
+            const string guid = "{0A1D0000-0000-4000-8000-000000000001}";
+            Registry.ClassesRoot.CreateSubKey("AppID").SetValue("", "AppID root");
+            Registry.ClassesRoot.CreateSubKey("AppID\\" + guid);
+            RegistryKey entry = Registry.ClassesRoot.CreateSubKey("AppID\\antidlltest.exe");
+            entry.SetValue("", "entry default");
+            entry.SetValue("AppID", guid);
+            entry.CreateSubKey("sub1");
+            entry.CreateSubKey("sub2");
+            try
+            {
+                string output = TestSupport.Start("hkcrAppid", "0");
+                entry = Registry.ClassesRoot.OpenSubKey("AppID\\antidlltest.exe");
+                Assert.True(entry != null && entry.GetValue("") == null, output);
+                Assert.Equal(guid, entry.GetValue("AppID"));
+                Assert.Empty(entry.GetSubKeyNames());
+                Assert.DoesNotContain("건너뛰었습니다", output);
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("AppID", false);
+            }
+        }
+
+        [Fact]
+        public void ApplicationsLoopWithoutHostAppsKeepsOnlyKnownPrograms()
+        {
+            const string appPaths = "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\App Paths\\antidllkeep.exe";
+            Registry.LocalMachine.CreateSubKey(appPaths);
+            Registry.ClassesRoot.CreateSubKey("Applications\\antidllkeep.exe\\shell");
+            Registry.ClassesRoot.CreateSubKey("Applications\\antidllgone.exe\\shell");
+            try
+            {
+                string output = TestSupport.Start("hkcr", "0");
+                Assert.True(Registry.ClassesRoot.OpenSubKey("Applications\\antidllkeep.exe") != null, output);
+                Assert.True(Registry.ClassesRoot.OpenSubKey("Applications\\antidllgone.exe") == null, output);
+                Assert.DoesNotContain("건너뛰었습니다", output);
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("Applications\\antidllkeep.exe", false);
+                Registry.ClassesRoot.DeleteSubKeyTree("Applications\\antidllgone.exe", false);
+                Registry.LocalMachine.DeleteSubKeyTree(appPaths, false);
+            }
+        }
+
+        [Fact]
         public void InterfaceLoopWrapsTypelibInBraces()
         {
             const string interfaceKey = "Interface\\{0A1D0000-0000-4000-8000-0000000000F0}";
@@ -92,6 +141,24 @@ namespace antidll.Tests
                 TestSupport.Start("hkcrMime", "8");
                 Assert.Null(Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Charset\\bad name"));
                 Assert.NotNull(Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Charset\\good-name"));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("MIME", false);
+            }
+        }
+
+        [Fact]
+        public void MimeDeletesContentTypeWithoutSlashAndReportsNothing()
+        {
+            // A single pass: regFunc1 reports only its second pass, which finds the entry gone.
+            Registry.ClassesRoot.CreateSubKey("MIME\\Database\\Content Type\\antidllnoslash").SetValue("Extension", ".x");
+            try
+            {
+                myhkcrmime mime = new myhkcrmime();
+                mime.NSelectArr.Add(7);
+                Assert.Equal("", mime.regFunc10());
+                Assert.Null(Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Content Type\\antidllnoslash"));
             }
             finally
             {

@@ -26,6 +26,11 @@ namespace antidll.Tests
                 Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH",
                     Path.Combine(Path.GetTempPath(), "antidll-registry-" + Guid.NewGuid().ToString("N")));
             }
+            // hkcr 0 reads "path", which Windows finds case-insensitively and Linux does not.
+            if (Environment.GetEnvironmentVariable("path") == null)
+            {
+                Environment.SetEnvironmentVariable("path", Environment.GetEnvironmentVariable("PATH"));
+            }
         }
     }
 
