@@ -77,13 +77,17 @@ namespace antidll.valiHKCR
                     Console.WriteLine("clsid error3:" + valiHkcrClsid_key );
                     regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, "clsid\\" + valiHkcrClsid_key);
                     // Reopened with write access because load1 opens the key read-only.
+                    valiHkcrClsid_R.Close();
                     valiHkcrClsid_R = valiHkcr_R.OpenSubKey("clsid\\" + valiHkcrClsid_key, true);
                     // ThreadingModel is copied only when InProcServer32 exists. The value is
                     // deleted from the CLSID key in both cases.
-                    if (valiHkcrClsid_R.OpenSubKey("InProcServer32") != null) {
+                    tempReg = valiHkcrClsid_R.OpenSubKey("InProcServer32");
+                    if (tempReg != null) {
+                        tempReg.Close();
                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R, "InProcServer32" );
                         tempReg = valiHkcrClsid_R.OpenSubKey("InProcServer32", true);
                         tempReg.SetValue(tempStr, tempvalStr);
+                        tempReg.Close();
                     }
                     valiHkcrClsid_R.DeleteValue(tempStr, false);
                 }
@@ -107,6 +111,10 @@ namespace antidll.valiHKCR
         /// </summary>
         public void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            // tempReg2 can be this same CLSID key (a PersistentHandler naming its own entry), so it
+            // is closed here, once that key is no longer read.
+            if (tempReg2 != null) tempReg2.Close();
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             valiHkcrClsid_R = null;
             base.valiHkcr_R = valiHkcr_R1;
             valiHkcrClsid_Root = valiHkcrClsid_R1;
@@ -122,6 +130,7 @@ namespace antidll.valiHKCR
             if ( tempvalStr.Trim().Equals("") )
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R , "clsid\\" + valiHkcrClsid_key );
+                valiHkcrClsid_R.Close();
                 valiHkcrClsid_R = valiHkcr_R.OpenSubKey("clsid\\" + valiHkcrClsid_key , true ) ;
                 valiHkcrClsid_R.DeleteValue(val1, false);
             }
@@ -141,15 +150,18 @@ namespace antidll.valiHKCR
             if (tempReg != null)
             {
                 b_validationInsertable = true;
+                tempReg.Close();
             }
             tempReg = valiHkcrClsid_R.OpenSubKey("notinsertable");
             if (tempReg != null)
             {
                 b_validationInsertable = true;
+                tempReg.Close();
             }
             if ( tempval.Equals("") && b_validationInsertable )
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, "clsid\\" + valiHkcrClsid_key );
+                valiHkcrClsid_R.Close();
                 valiHkcrClsid_R = valiHkcr_R.OpenSubKey("clsid\\" + valiHkcrClsid_key , true ) ;
                 valiHkcrClsid_R.SetValue("" , valiHkcrClsid_key + "_keyname" );
             }
@@ -165,6 +177,7 @@ namespace antidll.valiHKCR
             tempReg = valiHkcrClsid_R.OpenSubKey("Clsid");
             if (tempReg != null)
             {
+                tempReg.Close();
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, "clsid\\" + valiHkcrClsid_key + "\\Clsid");
                 valiHkcr_R.DeleteSubKeyTree("clsid\\" + valiHkcrClsid_key + "\\Clsid", false);
             }
@@ -176,16 +189,20 @@ namespace antidll.valiHKCR
         private void createSubkeyAndDeleteVal(String val1)
         {
             regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcr_R, "clsid\\" + valiHkcrClsid_key);
+            valiHkcrClsid_R.Close();
             valiHkcrClsid_R = valiHkcr_R.OpenSubKey("clsid\\" + valiHkcrClsid_key, true);
-            if ( valiHkcrClsid_R.OpenSubKey(val1) == null ) {
+            tempReg = valiHkcrClsid_R.OpenSubKey(val1);
+            if ( tempReg == null ) {
                 tempReg = valiHkcrClsid_R.CreateSubKey(val1);
                 tempReg.SetValue("", tempvalStr);
             }
             else {
+                tempReg.Close();
                 regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R, val1 );
                 tempReg = valiHkcrClsid_R.OpenSubKey(val1, true);
                 tempReg.SetValue("", tempvalStr);
             }
+            tempReg.Close();
             valiHkcrClsid_R.DeleteValue(val1, false);
         }
 
@@ -203,6 +220,7 @@ namespace antidll.valiHKCR
                 return;
             }
             tempvalStr = tempReg.GetValue("", "none").ToString() ;
+            tempReg.Close();
             if (tempvalStr.Equals("") || tempvalStr.Equals("none"))
             {
                 b = true;

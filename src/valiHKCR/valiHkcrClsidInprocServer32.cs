@@ -85,6 +85,7 @@ namespace antidll.valiHKCR
                                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R, "InprocServer32");
                                         // The field now holds a writable handle. Later names in
                                         // the snapshot array still iterate normally.
+                                        valiHkcrClsidInprocServer32_R.Close();
                                         valiHkcrClsidInprocServer32_R = valiHkcrClsid_R.OpenSubKey("InprocServer32", true);
                                         valiHkcrClsidInprocServer32_R.SetValue(tempStr, tempvalStr);
                                     }
@@ -109,6 +110,7 @@ namespace antidll.valiHKCR
                                     if (tempFi.Exists)
                                     {
                                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R, "InprocServer32");
+                                        valiHkcrClsidInprocServer32_R.Close();
                                         valiHkcrClsidInprocServer32_R = valiHkcrClsid_R.OpenSubKey("InprocServer32", true);
                                         valiHkcrClsidInprocServer32_R.SetValue(tempStr, tempvalStr);
                                     }
@@ -138,8 +140,10 @@ namespace antidll.valiHKCR
         /// </summary>
         public new void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidInprocServer32_R != null) valiHkcrClsidInprocServer32_R.Close();
             valiHkcrClsidInprocServer32_R = null;
             base.valiHkcr_R = valiHkcr_R1;
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             valiHkcrClsid_R = valiHkcrClsid_R1.OpenSubKey(valiHkcrClsid_key1);
             valiHkcrClsidInprocServer32_R = valiHkcrClsid_R.OpenSubKey("InprocServer32");
         }

@@ -42,8 +42,10 @@ namespace antidll.valiHKCR
         /// </summary>
         public new void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidInsertable_R != null) valiHkcrClsidInsertable_R.Close();
             valiHkcrClsidInsertable_R = null;
             base.valiHkcr_R = valiHkcr_R1;
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             valiHkcrClsid_R = valiHkcrClsid_R1.OpenSubKey(valiHkcrClsid_key1);
             valiHkcrClsidInsertable_R = valiHkcrClsid_R.OpenSubKey("Insertable");
         }

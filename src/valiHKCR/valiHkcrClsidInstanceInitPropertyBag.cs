@@ -65,6 +65,7 @@ namespace antidll.valiHKCR
                                 if (tempFi.Exists)
                                 {
                                     regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsidInstance_R, "InitPropertyBag");
+                                    valiHkcrClsidInstanceInitPropertyBag_R.Close();
                                     valiHkcrClsidInstanceInitPropertyBag_R = valiHkcrClsidInstance_R.OpenSubKey("InitPropertyBag", true);
                                     valiHkcrClsidInstanceInitPropertyBag_R.SetValue(tempStr, tempvalStr );
                                 }
@@ -84,9 +85,12 @@ namespace antidll.valiHKCR
         /// </summary>
         public new void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidInstanceInitPropertyBag_R != null) valiHkcrClsidInstanceInitPropertyBag_R.Close();
             valiHkcrClsidInstanceInitPropertyBag_R = null;
             base.valiHkcr_R = valiHkcr_R1;
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             valiHkcrClsid_R = valiHkcrClsid_R1.OpenSubKey(valiHkcrClsid_key1);
+            if (valiHkcrClsidInstance_R != null) valiHkcrClsidInstance_R.Close();
             valiHkcrClsidInstance_R = valiHkcrClsid_R.OpenSubKey("Instance");
             if ( valiHkcrClsidInstance_R != null )
             {

@@ -82,6 +82,7 @@ namespace antidll.valiHKCR
                                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R , "LocalServer32" );
                                         // The field now holds a writable handle. Iteration
                                         // continues over the earlier names snapshot.
+                                        valiHkcrClsidLocalServer32_R.Close();
                                         valiHkcrClsidLocalServer32_R = valiHkcrClsid_R.OpenSubKey("LocalServer32", true);
                                         valiHkcrClsidLocalServer32_R.SetValue(tempStr, tempvalStr);
                                     }
@@ -106,6 +107,7 @@ namespace antidll.valiHKCR
                                     if (tempFi.Exists)
                                     {
                                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R, "LocalServer32");
+                                        valiHkcrClsidLocalServer32_R.Close();
                                         valiHkcrClsidLocalServer32_R = valiHkcrClsid_R.OpenSubKey("LocalServer32", true);
                                         valiHkcrClsidLocalServer32_R.SetValue(tempStr, tempvalStr);
                                     }
@@ -133,6 +135,7 @@ namespace antidll.valiHKCR
                                 if ( tempFi.Exists )
                                 {
                                     regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsid_R , "LocalServer32");
+                                    valiHkcrClsidLocalServer32_R.Close();
                                     valiHkcrClsidLocalServer32_R = valiHkcrClsid_R.OpenSubKey("LocalServer32" , true );
                                     valiHkcrClsidLocalServer32_R.SetValue(tempStr, tempvalStr);
                                 }
@@ -153,8 +156,10 @@ namespace antidll.valiHKCR
         /// </summary>
         public new void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1 )
         {
+            if (valiHkcrClsidLocalServer32_R != null) valiHkcrClsidLocalServer32_R.Close();
             valiHkcrClsidLocalServer32_R = null;
             base.valiHkcr_R = valiHkcr_R1;
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             valiHkcrClsid_R = valiHkcrClsid_R1.OpenSubKey(valiHkcrClsid_key1);
             valiHkcrClsidLocalServer32_R = valiHkcrClsid_R.OpenSubKey("LocalServer32");
         }

@@ -50,8 +50,10 @@ namespace antidll.valiHKCR
         /// </summary>
         public new void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidMergedFolder_R != null) valiHkcrClsidMergedFolder_R.Close();
             valiHkcrClsidMergedFolder_R = null;
             base.valiHkcr_R = valiHkcr_R1;
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             valiHkcrClsid_R = valiHkcrClsid_R1.OpenSubKey(valiHkcrClsid_key1);
             valiHkcrClsidMergedFolder_R = valiHkcrClsid_R.OpenSubKey("MergedFolder");
         }

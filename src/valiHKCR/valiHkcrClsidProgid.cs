@@ -66,6 +66,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrClsidProgid(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidProgid_R != null) valiHkcrClsidProgid_R.Close();
             valiHkcrClsidProgid_R = null;
 
             load1(valiHkcr_R1 , valiHkcrClsid_R1, valiHkcrClsid_key1 );

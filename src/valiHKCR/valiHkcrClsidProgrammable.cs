@@ -54,7 +54,9 @@ namespace antidll.valiHKCR
         public void load1(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
         {
             this.valiHkcr_R = valiHkcr_R1;
+            if (valiHkcrClsid_R != null) valiHkcrClsid_R.Close();
             this.valiHkcrClsid_R = valiHkcrClsid_R1.OpenSubKey(valiHkcrClsid_key1);
+            if (valiHkcrClsidProgrammable_R != null) valiHkcrClsidProgrammable_R.Close();
             valiHkcrClsidProgrammable_R = valiHkcrClsid_R.OpenSubKey("Programmable");
         }
 

@@ -54,6 +54,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrClsidShell(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidShell_R != null) valiHkcrClsidShell_R.Close();
             valiHkcrClsidShell_R = null;
             this.load1(valiHkcr_R1, valiHkcrClsid_R1, valiHkcrClsid_key1);
 
@@ -93,6 +94,10 @@ namespace antidll.valiHKCR
                 	b=true;
                     System.Console.WriteLine("HkcrExtensionsShell:" + this.valiHkcr_key);
                 }
+                else
+                {
+                    c.Close();
+                }
             }
 
             // The existing handle is read-only. shell therefore goes through
@@ -101,6 +106,7 @@ namespace antidll.valiHKCR
             if (b)
             {
                 regUtilCls.setAdministratorsOwnerAndFullControl(this.valiHkcrClsid_R, "shell");
+                valiHkcrClsidShell_R.Close();
                 valiHkcrClsidShell_R = valiHkcrClsid_R.OpenSubKey("shell",true);
                 // The false flag makes a default value that is already absent not an error.
                 valiHkcrClsidShell_R.DeleteValue("", false);

@@ -70,6 +70,7 @@ namespace antidll.valiHKCR
                         if (!tempvalStr.StartsWith("{"))
                         {
                             tempvalStr = "{" + tempvalStr;
+                            valiHkcrClsidTypelib_R.Close();
                             valiHkcrClsidTypelib_R = valiHkcrClsid_R.OpenSubKey("Typelib",true);
                             valiHkcrClsidTypelib_R.SetValue(a, tempvalStr);
                         }
@@ -77,6 +78,7 @@ namespace antidll.valiHKCR
                         if (!tempvalStr.EndsWith("}"))
                         {
                             tempvalStr = tempvalStr + "}";
+                            valiHkcrClsidTypelib_R.Close();
                             valiHkcrClsidTypelib_R = valiHkcrClsid_R.OpenSubKey("Typelib", true);
                             valiHkcrClsidTypelib_R.SetValue(a, tempvalStr);
                         }
@@ -93,6 +95,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrClsidTypelib(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidTypelib_R != null) valiHkcrClsidTypelib_R.Close();
             valiHkcrClsidTypelib_R = null;
             this.load1(valiHkcr_R1, valiHkcrClsid_R1, valiHkcrClsid_key1);
 

@@ -87,6 +87,7 @@ namespace antidll.valiHKCR
                     if (c != null)
                     {
                         progidVal = this.c.GetValue("", "").ToString();
+                        this.c.Close();
                         if (progidVal.ToLower().Equals(tempvalStr))
                         {
                             // Builds the path relative to valiHkcr_R. Example: if the root's Name
@@ -115,6 +116,7 @@ namespace antidll.valiHKCR
 
         public void loadHkcrClsidProgid(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidVersionProgid_R != null) valiHkcrClsidVersionProgid_R.Close();
             valiHkcrClsidVersionProgid_R = null;
             this.load1(valiHkcr_R1, valiHkcrClsid_R1, valiHkcrClsid_key1);
 

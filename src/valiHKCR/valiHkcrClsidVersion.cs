@@ -68,6 +68,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrClsidVersion(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidVersion_R != null) valiHkcrClsidVersion_R.Close();
             valiHkcrClsidVersion_R = null;
             this.load1(valiHkcr_R1, valiHkcrClsid_R1, valiHkcrClsid_key1);
 

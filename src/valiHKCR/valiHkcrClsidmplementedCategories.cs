@@ -38,6 +38,7 @@ namespace antidll.valiHKCR
             {
                 tempReg = valiHkcrClsidmplementedCategories_R.OpenSubKey(tempStr);
                 tempval = tempReg.GetValue("", "none" );
+                tempReg.Close();
                 tempvalStr = tempval.ToString().ToLower();
                 // A literal "None" lowers to "none" and is kept, just like a missing default.
                 if ( !tempvalStr.Equals("none") )
@@ -48,12 +49,14 @@ namespace antidll.valiHKCR
                         // Reopened writable because the enumeration handle is read-only.
                         tempReg = valiHkcrClsidmplementedCategories_R.OpenSubKey(tempStr , true );
                         tempReg.DeleteValue("" , false );
+                        tempReg.Close();
                     }
                     else if (tempvalStr.Equals("1"))
                     {
                         regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsidmplementedCategories_R, tempStr);
                         tempReg = valiHkcrClsidmplementedCategories_R.OpenSubKey(tempStr, true);
                         tempReg.DeleteValue("", false);
+                        tempReg.Close();
                     }
                 }
             }
@@ -65,6 +68,7 @@ namespace antidll.valiHKCR
         /// </summary>
         public void loadHkcrClsidmplementedCategories(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
+            if (valiHkcrClsidmplementedCategories_R != null) valiHkcrClsidmplementedCategories_R.Close();
             valiHkcrClsidmplementedCategories_R = null;
 
             load1(valiHkcr_R1, valiHkcrClsid_R1, valiHkcrClsid_key1 );
