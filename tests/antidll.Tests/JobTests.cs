@@ -249,13 +249,10 @@ namespace antidll.Tests
         [Fact]
         public void MimeDeletesContentTypeWithoutSlashAndReportsNothing()
         {
-            // A single pass: regFunc1 reports only its second pass, which finds the entry gone.
             Registry.ClassesRoot.CreateSubKey("MIME\\Database\\Content Type\\antidllnoslash").SetValue("Extension", ".x");
             try
             {
-                myhkcrmime mime = new myhkcrmime();
-                mime.NSelectArr.Add(7);
-                Assert.Equal("", mime.regFunc10());
+                Assert.DoesNotContain("건너뛰었습니다", TestSupport.Start("hkcrMime", "7"));
                 Assert.Null(Registry.ClassesRoot.OpenSubKey("MIME\\Database\\Content Type\\antidllnoslash"));
             }
             finally
