@@ -81,7 +81,7 @@ namespace antidll
         valiHkcrClsidShell valiHkcrClsidShell_1 = valiHkcrClsidShell.Instance();
         valiHkcrClsidProgid valiHkcrClsidProgid_1 = valiHkcrClsidProgid.Instance();
         valiHkcrClsidVerProgid valiHkcrClsidVerProgid_1 = valiHkcrClsidVerProgid.Instance();
-        valiHkcrClsidmplementedCategories valiHkcrClsidmplementedCategories_1 = valiHkcrClsidmplementedCategories.Instance();
+        valiHkcrClsidImplementedCategories valiHkcrClsidImplementedCategories_1 = valiHkcrClsidImplementedCategories.Instance();
         valiHkcrClsidVersion valiHkcrClsidVersion_1 = valiHkcrClsidVersion.Instance();
         valiHkcrClsidTypelib valiHkcrClsidTypelib_1 = valiHkcrClsidTypelib.Instance();
         valiHkcrExtensions ValiHkcrExtensions_1 = valiHkcrExtensions.Instance();
@@ -1845,8 +1845,8 @@ namespace antidll
                 valiHkcrClsidProgid_1.validationThis();
                 valiHkcrClsidVerProgid_1.loadHkcrClsidProgid(loop2LargeKey, loop2TotKey, key1);
                 valiHkcrClsidVerProgid_1.validationThis();
-                valiHkcrClsidmplementedCategories_1.loadHkcrClsidmplementedCategories(loop2LargeKey, loop2TotKey, key1);
-                valiHkcrClsidmplementedCategories_1.validationThis();
+                valiHkcrClsidImplementedCategories_1.loadHkcrClsidImplementedCategories(loop2LargeKey, loop2TotKey, key1);
+                valiHkcrClsidImplementedCategories_1.validationThis();
                 valiHkcrClsidVersion_1.loadHkcrClsidVersion(loop2LargeKey, loop2TotKey, key1);
                 valiHkcrClsidVersion_1.validationThis();
                 valiHkcrClsidTypelib_1.loadHkcrClsidTypelib(loop2LargeKey, loop2TotKey, key1);

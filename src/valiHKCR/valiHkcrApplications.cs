@@ -137,7 +137,7 @@ namespace antidll.valiHKCR
                 b = true;
             }
 
-            if ( validtaionKey_path() )
+            if ( validationKey_path() )
             {
                 b = true;
             }
@@ -172,7 +172,7 @@ namespace antidll.valiHKCR
         /// Returns true (delete) only when no PATH directory holds the file and App Paths has no
         /// subkey of the same name.
         /// </summary>
-        private Boolean validtaionKey_path()
+        private Boolean validationKey_path()
         {
             isDeletePath = true;
             foreach (String str1 in path.Split(';'))

@@ -6,21 +6,21 @@ namespace antidll.valiHKCR
     /// <summary>
     /// 클래스는 HKCR의 Clsid/Implemented Categories를 관리한다.
     /// </summary>
-    public class valiHkcrClsidmplementedCategories : valiHkcrClsid
+    public class valiHkcrClsidImplementedCategories : valiHkcrClsid
     {
-        private static valiHkcrClsidmplementedCategories _instance;
-        public RegistryKey valiHkcrClsidmplementedCategories_R;
+        private static valiHkcrClsidImplementedCategories _instance;
+        public RegistryKey valiHkcrClsidImplementedCategories_R;
 
 
-        protected valiHkcrClsidmplementedCategories() { }
+        protected valiHkcrClsidImplementedCategories() { }
         /// <summary>
         /// Hides the base Instance; each class keeps its own shared instance.
         /// </summary>
-        public static new valiHkcrClsidmplementedCategories Instance()
+        public static new valiHkcrClsidImplementedCategories Instance()
         {
             if (_instance == null)
             {
-                _instance = new valiHkcrClsidmplementedCategories();
+                _instance = new valiHkcrClsidImplementedCategories();
             }
             return _instance;
         }
@@ -30,13 +30,13 @@ namespace antidll.valiHKCR
         /// </summary>
         public void validationThis()
         {
-            if ( valiHkcrClsidmplementedCategories_R == null )
+            if ( valiHkcrClsidImplementedCategories_R == null )
             {
                 return;
             }
-            foreach (String tempStr in valiHkcrClsidmplementedCategories_R.GetSubKeyNames())
+            foreach (String tempStr in valiHkcrClsidImplementedCategories_R.GetSubKeyNames())
             {
-                tempReg = valiHkcrClsidmplementedCategories_R.OpenSubKey(tempStr);
+                tempReg = valiHkcrClsidImplementedCategories_R.OpenSubKey(tempStr);
                 tempval = tempReg.GetValue("", "none" );
                 tempReg.Close();
                 tempvalStr = tempval.ToString().ToLower();
@@ -45,16 +45,16 @@ namespace antidll.valiHKCR
                 {
                     if (tempvalStr.Equals(""))
                     {
-                        regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsidmplementedCategories_R, tempStr);
+                        regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsidImplementedCategories_R, tempStr);
                         // Reopened writable because the enumeration handle is read-only.
-                        tempReg = valiHkcrClsidmplementedCategories_R.OpenSubKey(tempStr , true );
+                        tempReg = valiHkcrClsidImplementedCategories_R.OpenSubKey(tempStr , true );
                         tempReg.DeleteValue("" , false );
                         tempReg.Close();
                     }
                     else if (tempvalStr.Equals("1"))
                     {
-                        regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsidmplementedCategories_R, tempStr);
-                        tempReg = valiHkcrClsidmplementedCategories_R.OpenSubKey(tempStr, true);
+                        regUtilCls.setAdministratorsOwnerAndFullControl(valiHkcrClsidImplementedCategories_R, tempStr);
+                        tempReg = valiHkcrClsidImplementedCategories_R.OpenSubKey(tempStr, true);
                         tempReg.DeleteValue("", false);
                         tempReg.Close();
                     }
@@ -66,16 +66,16 @@ namespace antidll.valiHKCR
         /// This uses the base load1, which leaves valiHkcrClsid_R null for a missing CLSID key. In
         /// that case, the early return keeps the categories handle null.
         /// </summary>
-        public void loadHkcrClsidmplementedCategories(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
+        public void loadHkcrClsidImplementedCategories(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, String valiHkcrClsid_key1)
         {
-            if (valiHkcrClsidmplementedCategories_R != null) valiHkcrClsidmplementedCategories_R.Close();
-            valiHkcrClsidmplementedCategories_R = null;
+            if (valiHkcrClsidImplementedCategories_R != null) valiHkcrClsidImplementedCategories_R.Close();
+            valiHkcrClsidImplementedCategories_R = null;
 
             load1(valiHkcr_R1, valiHkcrClsid_R1, valiHkcrClsid_key1 );
 
             if (valiHkcrClsid_R == null) return;
 
-            valiHkcrClsidmplementedCategories_R = valiHkcrClsid_R.OpenSubKey("Implemented Categories");
+            valiHkcrClsidImplementedCategories_R = valiHkcrClsid_R.OpenSubKey("Implemented Categories");
         }
     }
 }
