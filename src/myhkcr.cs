@@ -101,8 +101,6 @@ namespace antidll
         {
             this.ItemScoreMode = false;
             String errDesc = "";
-            
-            String erStrTemp;
 
             
             // Rules 0, 1, 5, 12, 39, 46 and 55 only queue their number into loop1Arr, loop2Arr or
@@ -129,13 +127,10 @@ namespace antidll
             // The loops run in a fixed order: every HKCR subkey first, then every CLSID subkey,
             // then the Applications subkeys. Each loop opens a subkey once and applies all queued
             // rules to it, instead of walking the tree once per rule.
-            erStrTemp = this.loop1Step1(hkcr);
-            errDesc += erStrTemp;
-            erStrTemp = this.loop2Step1(hkcr, clsid);
-            errDesc += erStrTemp;
+            errDesc += this.loop1Step1(hkcr);
+            errDesc += this.loop2Step1(hkcr, clsid);
 
-            erStrTemp = this.loop3Step1(hkcr, hkcr.OpenSubKey("applications"));
-            errDesc += erStrTemp;
+            errDesc += this.loop3Step1(hkcr, hkcr.OpenSubKey("applications"));
             
             return errDesc;
         }

@@ -148,9 +148,8 @@ namespace antidll {
                         if (regkey.GetValue("ICMProfile") == null) {
                             regkey.SetValue("ICMProfile", new string[] { strname1 }, RegistryValueKind.MultiString);
                         } else {
-                            Type a1 = typeof(string);
                             obj = regkey.GetValue("ICMProfile");
-                            if (obj.GetType().Equals(a1)) {
+                            if (obj.GetType().Equals(typeof(string))) {
                                 regkey.SetValue("ICMProfile", new string[] { strname1, obj.ToString() }, RegistryValueKind.MultiString);
                             }
                         }
@@ -457,8 +456,7 @@ namespace antidll {
                     if (!ItemScoreMode) {
 
                         // Built from win_dir plus "\resources" and stored machine-wide.
-                        string strname1 = win_dir + "\\resources";
-                        Environment.SetEnvironmentVariable("resourcedir", strname1, EnvironmentVariableTarget.Machine);
+                        Environment.SetEnvironmentVariable("resourcedir", win_dir + "\\resources", EnvironmentVariableTarget.Machine);
                     }
                     break;
 
@@ -985,7 +983,7 @@ namespace antidll {
                             n1 = 0;
                             Int32.TryParse(name1, out n1);
                             if (n1 != 0) {
-                                exStrarr.Add(name1.ToString());
+                                exStrarr.Add(name1);
                             }
                         }
 

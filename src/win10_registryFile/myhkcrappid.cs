@@ -53,7 +53,6 @@ namespace antidll.win10_registryFile
             this.ItemScoreMode = false;
             this.cleanRegkeys();
             string msg = "";
-            string msg2;
 
             foreach (int nSelect in this.nSelectArr)
             {
@@ -73,13 +72,11 @@ namespace antidll.win10_registryFile
                     msg += Environment.NewLine;
                 }
             }
-            msg2 = "";
             // Runs only the items that case 0 queued into loop4Arr, once for every subkey of
             // AppID. It returns an empty string when nothing was queued.
             RegistryKey appidKey = hkcr.OpenSubKey("appid");
-            msg2 = loop4Step1(this.hkcr, appidKey);
+            msg += loop4Step1(this.hkcr, appidKey);
             if (appidKey != null) appidKey.Close();
-            msg += msg2;
             return msg;
         }
 

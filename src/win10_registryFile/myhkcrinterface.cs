@@ -52,7 +52,6 @@ namespace antidll.win10_registryFile
             this.ItemScoreMode = false;
             this.initHKCRkey();
             string msg = "";
-            string msg2;
 
             foreach (int nSelect in this.nSelectArr)
             {
@@ -72,13 +71,11 @@ namespace antidll.win10_registryFile
                     msg += Environment.NewLine;
                 }
             }
-            msg2 = "";
             // Runs the queued case 0 validators for every subkey under Interface, after all
             // selected items have finished.
             RegistryKey interfaceKey = hkcr.OpenSubKey("interface");
-            msg2 = loop4Step1(this.hkcr, interfaceKey);
+            msg += loop4Step1(this.hkcr, interfaceKey);
             if (interfaceKey != null) interfaceKey.Close();
-            msg += msg2;
             return msg;
         }
 

@@ -69,7 +69,6 @@ namespace antidll.win10_registryFile
             this.ItemScoreMode = false;
             this.cleanRegkeys();
             string msg = "";
-            string msg2;
 
             foreach (int nSelect in this.nSelectArr)
             {
@@ -87,21 +86,17 @@ namespace antidll.win10_registryFile
                     msg += Environment.NewLine;
                 }
             }
-            msg2 = "";
             // The three loops run in this order: Charset (case 2), Codepage (case 6), Content Type
             // (case 7). Each runs only if its item was queued.
             RegistryKey loopKey = hkcr.OpenSubKey("MIME\\Database\\Charset");
-            msg2 = loop1Step1(this.hkcr, loopKey);
+            msg += loop1Step1(this.hkcr, loopKey);
             if (loopKey != null) loopKey.Close();
-            msg += msg2;
             loopKey = hkcr.OpenSubKey("MIME\\Database\\Codepage");
-            msg2 = loop2Step1(this.hkcr, loopKey);
+            msg += loop2Step1(this.hkcr, loopKey);
             if (loopKey != null) loopKey.Close();
-            msg += msg2;
             loopKey = hkcr.OpenSubKey("MIME\\Database\\Content Type");
-            msg2 = loop3Step1(this.hkcr, loopKey);
+            msg += loop3Step1(this.hkcr, loopKey);
             if (loopKey != null) loopKey.Close();
-            msg += msg2;
             return msg;
         }
 
@@ -249,9 +244,8 @@ namespace antidll.win10_registryFile
                         {
                             // Collects every Content Type value from file extension keys (names
                             // starting with "."). getStringarr adds the parsed results to arr1.
-                            string[] originArr = hkcr.GetSubKeyNames();
                             ArrayList arr1 = new ArrayList();
-                            foreach (string mykey in originArr)
+                            foreach (string mykey in hkcr.GetSubKeyNames())
                             {
                                 if (mykey.StartsWith("."))
                                 {
@@ -260,8 +254,7 @@ namespace antidll.win10_registryFile
                                     regkey.Close();
                                     if (regValue != null)
                                     {
-                                        string regData = regValue.ToString();
-                                        strUtil.getStringarr(regData, arr1);
+                                        strUtil.getStringarr(regValue.ToString(), arr1);
                                     }
                                 }
                             }
@@ -278,7 +271,7 @@ namespace antidll.win10_registryFile
                                 foundyn = false;
                                 for (int k = 0; k < subkeyNames.Length; k++)
                                 {
-                                    if (subkeyNames[k].ToString().Equals(arr1[i].ToString()))
+                                    if (subkeyNames[k].Equals(arr1[i].ToString()))
                                     {
                                         foundyn = true;
                                     }
@@ -309,7 +302,7 @@ namespace antidll.win10_registryFile
                                 int.TryParse(mystr, out numberStr);
                                 if (numberStr != 0)
                                 {
-                                    arr1.Add(mystr.ToString());
+                                    arr1.Add(mystr);
                                 }
                             }
                             // Code pages that already have a MIME Codepage subkey are removed from

@@ -70,14 +70,12 @@ namespace antidll.win10_registryFile
                     result += System.Environment.NewLine;
                 }
             }
-            string result2 = "";
 
             // The argument is taken from hkcr before loop3Step1 reopens it, so the loop walks the
             // TypeLib key of this same view.
             RegistryKey typelibKey = hkcr.OpenSubKey("typelib");
-            result2 = loop3Step1(hkcr, typelibKey);
+            result += loop3Step1(hkcr, typelibKey);
             if (typelibKey != null) typelibKey.Close();
-            result += result2;
 
             return result;
         }
@@ -198,7 +196,7 @@ namespace antidll.win10_registryFile
                             // unconditionally.
                             regUtilCls.setAdministratorsOwnerAndFullControl(hkcr, data.RegKey);
                             regkey = hkcr.OpenSubKey(data.RegKey, true);
-                            regkey.SetValue("", (object)data.RegValue);
+                            regkey.SetValue("", data.RegValue);
                         }
                     }
 
@@ -250,7 +248,7 @@ namespace antidll.win10_registryFile
                             {
                                 regUtilCls.setAdministratorsOwnerAndFullControl(hkcr, data.RegKey);
                                 regkey = hkcr.OpenSubKey(data.RegKey, true);
-                                regkey.SetValue("", (object)data.RegValue);
+                                regkey.SetValue("", data.RegValue);
                             }
                         }
                     }
@@ -270,7 +268,7 @@ namespace antidll.win10_registryFile
                             regUtilCls.setAdministratorsOwnerAndFullControl(hkcr, data.RegKey);
                             regkey = hkcr.OpenSubKey(data.RegKey, true);
                             // Stored as ExpandString so %SystemRoot%-style parts expand when read.
-                            regkey.SetValue("", (object)data.RegValue, RegistryValueKind.ExpandString);
+                            regkey.SetValue("", data.RegValue, RegistryValueKind.ExpandString);
                         }
                     }
                     break;
@@ -353,8 +351,7 @@ namespace antidll.win10_registryFile
                                 // before win64 is created, so the item is reported as skipped.
                                 objstr = regkey3.GetValue("").ToString().ToLower();
                                 regkey4 = regkey2.CreateSubKey("win64");
-                                string path1 = objstr.Replace("\\syswow64\\", "\\system32\\");
-                                regkey4.SetValue("", path1);
+                                regkey4.SetValue("", objstr.Replace("\\syswow64\\", "\\system32\\"));
 
                             }
                         }
@@ -391,8 +388,7 @@ namespace antidll.win10_registryFile
                                 regkey3 = regkey2.CreateSubKey("win32");
 
                                 // "c:\windows\system32\x.tlb" becomes "c:\windows\syswow64\x.tlb".
-                                string path1 = objstr.Replace("\\system32\\", "\\syswow64\\");
-                                regkey3.SetValue("", path1);
+                                regkey3.SetValue("", objstr.Replace("\\system32\\", "\\syswow64\\"));
 
                             }
                         }
