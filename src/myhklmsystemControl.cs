@@ -139,18 +139,18 @@ namespace antidll {
                     itemScore = 60;
                     if (!ItemScoreMode) {
                         
-                        string strname1 = "sRGB Color Space Profile.icm";
+                        string srgbProfile = "sRGB Color Space Profile.icm";
                         regkey = devicecls.getMonitorDevice();
                         // An absent ICMProfile is created as a one-item multi-string. An existing
                         // REG_SZ is turned into a multi-string with the sRGB profile placed ahead
                         // of the old value. A value that is already multi-string is left
                         // unchanged.
                         if (regkey.GetValue("ICMProfile") == null) {
-                            regkey.SetValue("ICMProfile", new string[] { strname1 }, RegistryValueKind.MultiString);
+                            regkey.SetValue("ICMProfile", new string[] { srgbProfile }, RegistryValueKind.MultiString);
                         } else {
                             obj = regkey.GetValue("ICMProfile");
                             if (obj.GetType().Equals(typeof(string))) {
-                                regkey.SetValue("ICMProfile", new string[] { strname1, obj.ToString() }, RegistryValueKind.MultiString);
+                                regkey.SetValue("ICMProfile", new string[] { srgbProfile, obj.ToString() }, RegistryValueKind.MultiString);
                             }
                         }
                     }
@@ -239,12 +239,12 @@ namespace antidll {
                         regkey = hklm.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Session Manager\\SubSystems", true);
                         // Debug and Required must both exist. A null from either one throws before
                         // any change is made.
-                        string objstr1 = regkey.GetValue("Debug").ToString();
+                        string debugValue = regkey.GetValue("Debug").ToString();
                         objarr = (regkey.GetValue("Required")as string[]);
                         int cnt1 = 0;
                         // "Debug" is removed from Required only while the Debug value is empty.
                         // Every other entry keeps its order.
-                        if (objstr1.Equals("") && objarr.Contains("Debug")) {
+                        if (debugValue.Equals("") && objarr.Contains("Debug")) {
                             ArrayList a1 = new ArrayList();
 
                             foreach (var name1 in objarr) {
@@ -404,17 +404,17 @@ namespace antidll {
                     itemScore = 60;
                     if (!ItemScoreMode) {
                         string[] nsarr = new string[] { "Root", "Root/CIMV2", "Root/CIMV2/Security/MicrosoftVolumeEncryption", "Root/Cli", "Root/DEFAULT", "Root/WMI" };
-                        string myStr = "\"";
-                        string arg2="";
+                        string quote = "\"";
+                        string arguments="";
                         string myPowerStr = "powershell.exe";
                         string ccmd="-ExecutionPolicy Unrestricted";
 
-                        foreach (string ss in nsarr) {
+                        foreach (string wmiNamespace in nsarr) {
                             // Builds one script call per namespace. SYSTEM is quoted so the
                             // account name reaches the script as a single argument.
-                            arg2 = "Resources\\Set-WmiNamespaceSecurity.ps1 " + ss + " add " + myStr + "SYSTEM" + myStr + " Enable,MethodExecute,ProviderWrite";
+                            arguments = "Resources\\Set-WmiNamespaceSecurity.ps1 " + wmiNamespace + " add " + quote + "SYSTEM" + quote + " Enable,MethodExecute,ProviderWrite";
 
-                            dllcls.ExecuteCommand(arg2, myPowerStr, ccmd);
+                            dllcls.ExecuteCommand(arguments, myPowerStr, ccmd);
                         }
                     }
                     break;
@@ -503,11 +503,11 @@ namespace antidll {
                 case 26:
                     itemScore = 90;
                     if (!ItemScoreMode) {
-                        string objstr2;
-                        int n2 = 0;
-                        string name2, name3;
-                        var n3 = false;
-                        string objstr4 = "NT AUTHORITY\\SYSTEM";
+                        string appKey;
+                        int authentication = 0;
+                        string roleKey, userKey;
+                        var systemIsAdministrator = false;
+                        string systemAccount = "NT AUTHORITY\\SYSTEM";
 
 
                         // COM+ catalog reached through its ProgID late binding. Changes are
@@ -519,14 +519,14 @@ namespace antidll {
                         foreach (COMAdmin.ICatalogObject app in apps1) {
 
                             app.Name.ToString();
-                            objstr2 = app.Key;
+                            appKey = app.Key;
                             
                             
                             // Authentication is switched from 1 to 0 only for the one application
                             // key. apps1.SaveChanges at the end persists this.
-                            n2 = app["Authentication"];
+                            authentication = app["Authentication"];
 
-                            if (objstr2.Equals("{01885945-612C-4A53-A479-E97507453926}") && n2==1) {
+                            if (appKey.Equals("{01885945-612C-4A53-A479-E97507453926}") && authentication==1) {
                                 app["Authentication"] = 0;
                             }
 
@@ -544,23 +544,23 @@ namespace antidll {
                             roles.Populate();
                             foreach (COMAdmin.ICatalogObject role in roles) {
                                 role.Name.ToString();
-                                name2 = role.Key;
+                                roleKey = role.Key;
                                 COMAdmin.ICatalogCollection users = roles.GetCollection("UsersInRole", role.Key);
                                 users.Populate();
                                 foreach (COMAdmin.ICatalogObject user in users) {
-                                    name3 = user.Key;
+                                    userKey = user.Key;
                                     user.Name.ToString();
-                                    // n3 records whether NT AUTHORITY\SYSTEM is already a member
-                                    // of the Administrator role of that application, so it is not
-                                    // added twice.
-                                    if (objstr2.Equals("{02D4B3F1-FD88-11D1-960D-00805FC79235}") && name2.Equals("Administrator") && name3.Equals(objstr4)) {
-                                        n3 = true;
+                                    // systemIsAdministrator records whether NT AUTHORITY\SYSTEM is
+                                    // already a member of the Administrator role of that
+                                    // application, so it is not added twice.
+                                    if (appKey.Equals("{02D4B3F1-FD88-11D1-960D-00805FC79235}") && roleKey.Equals("Administrator") && userKey.Equals(systemAccount)) {
+                                        systemIsAdministrator = true;
                                     }
 
                                 }
 
-                                if ((objstr2.Equals("{02D4B3F1-FD88-11D1-960D-00805FC79235}") && name2.Equals("Administrator") && n3==false)) {
-                                    ((COMAdmin.ICatalogObject)users.Add())["User"] = objstr4;
+                                if ((appKey.Equals("{02D4B3F1-FD88-11D1-960D-00805FC79235}") && roleKey.Equals("Administrator") && systemIsAdministrator==false)) {
+                                    ((COMAdmin.ICatalogObject)users.Add())["User"] = systemAccount;
                                     users.SaveChanges();
                                 }
 

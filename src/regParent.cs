@@ -39,8 +39,8 @@ namespace antidll {
         /// <summary>
         /// Each message is followed by a newline, so the collected text reads one error per line.
         /// </summary>
-        protected void setError(string errormsg2) {
-            errormsg += errormsg2;
+        protected void setError(string message) {
+            errormsg += message;
             errormsg += System.Environment.NewLine;
         }
 
