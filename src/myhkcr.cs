@@ -112,12 +112,12 @@ namespace antidll
                 {
                     regFunc(selectedNum);
                 }
-                catch (Exception innerException)
+                catch (Exception ex)
                 {
                     errDesc = errDesc + "hkcr " + selectedNum + "행에서 건너뛰었습니다";
-                    if (!innerException.Message.Equals(""))
+                    if (!ex.Message.Equals(""))
                     {
-                        errDesc = errDesc + "(" + innerException.Message + ")";
+                        errDesc = errDesc + "(" + ex.Message + ")";
                     }
                 
                     errDesc += Environment.NewLine;
@@ -399,7 +399,7 @@ namespace antidll
 
                     // Gathers every category GUID named under any CLSID's Implemented Categories.
                     // Names are uppercased, so GUIDs that differ only in case count once.
-                    ArrayList arr1 = new ArrayList();
+                    ArrayList categoryGuids = new ArrayList();
 
                     foreach (String sub1 in clsid.GetSubKeyNames())
                     {
@@ -407,15 +407,15 @@ namespace antidll
                         if (regkey!=null)
                         {
                             foreach (string subsub1 in regkey.GetSubKeyNames()) {
-                                if (!arr1.Contains(subsub1.ToUpper()))
+                                if (!categoryGuids.Contains(subsub1.ToUpper()))
                                 {
-                                    arr1.Add(subsub1.ToUpper());
+                                    categoryGuids.Add(subsub1.ToUpper());
                                 }
                             }
                         }
                     }
                     regkey2 = hkcr.OpenSubKey("Component Categories", true);
-                    foreach (string sub1 in arr1)
+                    foreach (string sub1 in categoryGuids)
                     {
                         // Only names in braced GUID form get a Component Categories entry. "409"
                         // is the value name written for each new entry, with the text "unknown".
@@ -1008,12 +1008,12 @@ namespace antidll
                         regUtilCls.setAdministratorsOwnerAndFullControl(regkey, "LocalServer32");
                         regkey = clsid.OpenSubKey("{DC7A02CD-2E47-406C-BA5A-B08EC00C4238}\\LocalServer32", true);
                         objstr = regkey.GetValue("").ToString().ToLower();
-                        String objstr1 = objstr.Replace("\\syswow64\\", "\\system32\\");
+                        String system32Path = objstr.Replace("\\syswow64\\", "\\system32\\");
                             
-                        fi = new FileInfo(objstr1);
+                        fi = new FileInfo(system32Path);
                         if (fi.Exists)
                         {
-                            regkey.SetValue("", objstr1);
+                            regkey.SetValue("", system32Path);
                         }
                     }
                 }
@@ -1032,7 +1032,7 @@ namespace antidll
                             regkey = hkcrwow6432node.OpenSubKey("clsid");
                             objstr2 = "";
 
-                            String[] tempArr1 = new String[] { "{00f2b433-44e4-4d88-b2b0-2698a0a91dba}" ,
+                            String[] localServerClsids = new String[] { "{00f2b433-44e4-4d88-b2b0-2698a0a91dba}" ,
                             "{046AEAD9-5A27-4D3C-8A67-F82552E0A91B}" ,
                             "{24AC8F2B-4D4A-4C17-9607-6A4B14068F97}" ,
                             "{2B32ECC3-C3BB-4701-82BB-EB7FE370D999}" ,
@@ -1051,7 +1051,7 @@ namespace antidll
                         "{F2506CD7-82C2-43D9-A1D3-F85F5EFE7D09}",
                         "{fb479c02-9ec4-4fed-8599-debe037452cb}",
                         "{FFB8655F-81B9-4fce-B89C-9A6BA76D13E7}"};
-                            foreach (String keynameStr in tempArr1)
+                            foreach (String keynameStr in localServerClsids)
                             {
                                 regkey2 = regkey.OpenSubKey(keynameStr);
                                 if (regkey2 != null)
@@ -1100,18 +1100,18 @@ namespace antidll
                         regUtilCls.setAdministratorsOwnerAndFullControl(regkey, "VersionList");
                         regkey2 = regkey.OpenSubKey("VersionList", true);
                         objstr = regkey2.GetValue("3.0").ToString().ToLower();
-                        String objstr1 = objstr.Replace("\\system32\\", "\\syswow64\\");
+                        String syswow64Path = objstr.Replace("\\system32\\", "\\syswow64\\");
                         try
                         {
 
-                            fi = new FileInfo(objstr1);
+                            fi = new FileInfo(syswow64Path);
                         }
                         catch (Exception e7) { 
                             break; 
                         }
                         if (fi.Exists)
                         {
-                            regkey2.SetValue("3.0", objstr1);
+                            regkey2.SetValue("3.0", syswow64Path);
                         }
                     }
                 }
@@ -1182,7 +1182,7 @@ namespace antidll
                 itemScore = 50;
                 if (!ItemScoreMode)
                 {
-                    string[] tempStrArr1 = new String[] {"{083863F1-70DE-11D0-BD40-00A0C911CE86}",
+                    string[] categoryClsids = new String[] {"{083863F1-70DE-11D0-BD40-00A0C911CE86}",
                     "{236C9559-ADCE-4736-BF72-BAB34E392196}",
                     "{33D9A760-90C8-11D0-BD43-00A0C911CE86}",
                     "{4A56AF32-C21F-11DB-96FA-005056C00008}",
@@ -1197,12 +1197,12 @@ namespace antidll
 
                     // For each listed category, drops Instance entries whose "clsid" value names a
                     // CLSID not registered in this view.
-                    foreach (String part1 in tempStrArr1)
+                    foreach (String categoryClsid in categoryClsids)
                     {
-                        regkey = clsid.OpenSubKey(part1+"\\Instance");
+                        regkey = clsid.OpenSubKey(categoryClsid+"\\Instance");
                         if (regkey != null)
                         {
-                            regkey = clsid.OpenSubKey(part1 + "\\Instance",true);
+                            regkey = clsid.OpenSubKey(categoryClsid + "\\Instance",true);
                             foreach (String subKeyName in regkey.GetSubKeyNames())
                             {
                                 regkey2 = regkey.OpenSubKey(subKeyName);
@@ -1363,10 +1363,10 @@ namespace antidll
                     // WindowsRuntime CLSID key into the same class under HKCR CLSID. This happens
                     // only when that class exists there and lacks the entry.
                     regkey = hklm.OpenSubKey("SOFTWARE\\Microsoft\\WindowsRuntime\\CLSID");
-                    String str1 = "Implemented Categories";
+                    String implementedCategories = "Implemented Categories";
                     foreach (String sub1 in regkey.GetSubKeyNames())
                     {
-                        regkey2 = regkey.OpenSubKey(sub1 + "\\" + str1);
+                        regkey2 = regkey.OpenSubKey(sub1 + "\\" + implementedCategories);
                         if (regkey2 != null)
                         {
                             foreach (String sub2 in regkey2.GetSubKeyNames())
@@ -1374,12 +1374,12 @@ namespace antidll
                                 regkey3 = clsid.OpenSubKey(sub1);
                                 if (regkey3 != null)
                                 {
-                                    regkey4 = regkey3.OpenSubKey(str1 + "\\" + sub2);
+                                    regkey4 = regkey3.OpenSubKey(implementedCategories + "\\" + sub2);
                                     if (regkey4 == null)
                                     {
                                         regUtilCls.setAdministratorsOwnerAndFullControl(clsid, sub1);
                                         regkey3 = clsid.OpenSubKey(sub1, true);
-                                        regkey3.CreateSubKey(str1 + "\\" + sub2);
+                                        regkey3.CreateSubKey(implementedCategories + "\\" + sub2);
                                     }
                                 }
                             }
@@ -1617,13 +1617,13 @@ namespace antidll
         private void removeDupProp(Microsoft.Win32.RegistryKey argKey)
         
         {
-            ArrayList arr1 = new ArrayList();
-            ArrayList arr2 = new ArrayList();
+            ArrayList keptItems = new ArrayList();
+            ArrayList seenNames = new ArrayList();
             String objstr1 = "";
             foreach (String sub1 in argKey.GetValueNames())
             {
-                arr1 = new ArrayList();
-                arr2 = new ArrayList();
+                keptItems = new ArrayList();
+                seenNames = new ArrayList();
                 objstr = argKey.GetValue(sub1).ToString();
                 if (objstr.StartsWith("prop:"))
                 {
@@ -1633,19 +1633,19 @@ namespace antidll
                     foreach (String sub2 in objstr.Split(';'))
                     {
                         objstr1 = sub2.Replace("~", "").Replace("*","");
-                        if (!arr2.Contains(objstr1))
+                        if (!seenNames.Contains(objstr1))
                         {
-                            arr2.Add(objstr1);
-                            if (!arr1.Contains(sub2))
+                            seenNames.Add(objstr1);
+                            if (!keptItems.Contains(sub2))
                             {
-                                arr1.Add(sub2);
+                                keptItems.Add(sub2);
                             }
                         }
                     }
                     // Joins the kept items with ";". The "prop:" prefix is added back even when
                     // only one item remains.
                     objstr1 = "";
-                    foreach (String sub2 in arr1)
+                    foreach (String sub2 in keptItems)
                     {
                         if (objstr1.Equals(""))
                         {
@@ -1685,12 +1685,12 @@ namespace antidll
                     {
                         loop1Step2(selectedNum, sub1);
                     }
-                    catch (Exception innerException)
+                    catch (Exception ex)
                     {
                         errDesc = errDesc + "hkcr  loop " + selectedNum + "행에서 건너뛰었습니다";
-                        if (!innerException.Message.Equals(""))
+                        if (!ex.Message.Equals(""))
                         {
-                            errDesc = errDesc + "(" + innerException.Message + ")";
+                            errDesc = errDesc + "(" + ex.Message + ")";
                         }
 
                         errDesc += Environment.NewLine;
@@ -1800,12 +1800,12 @@ namespace antidll
                     {
                         loop2Step2(selectedNum, sub1);
                     }
-                    catch (Exception innerException)
+                    catch (Exception ex)
                     {
                         errDesc = errDesc + "hkcr  loop2  " + selectedNum + "행에서 건너뛰었습니다";
-                        if (!innerException.Message.Equals(""))
+                        if (!ex.Message.Equals(""))
                         {
-                            errDesc = errDesc + "(" + innerException.Message + ")";
+                            errDesc = errDesc + "(" + ex.Message + ")";
                         }
 
                         errDesc += Environment.NewLine;
@@ -1994,12 +1994,12 @@ namespace antidll
                     {
                         loop3Step2(selectedNum, sub1);
                     }
-                    catch (Exception innerException)
+                    catch (Exception ex)
                     {
                         errDesc = errDesc + "hkcr  loop2  " + selectedNum + "행에서 건너뛰었습니다";
-                        if (!innerException.Message.Equals(""))
+                        if (!ex.Message.Equals(""))
                         {
-                            errDesc = errDesc + "(" + innerException.Message + ")";
+                            errDesc = errDesc + "(" + ex.Message + ")";
                         }
 
                         errDesc += Environment.NewLine;
