@@ -187,9 +187,9 @@ namespace antidll.win10_registryFile
                     this.itemScore = 80;
                     if (!this.ItemScoreMode)
                     {
-                        int editorcreate = 11;
-                        int modifyAndLic = 31;
-                        int opt = 0;
+                        int localOnlyMask = 11;
+                        int localAndRemoteMask = 31;
+                        int accessMask = 0;
                         foreach (antidll.Util_Class.sqliteRegData sqliteItem in this.sqlman.getRegistryTableData())
                         {
                             // Database rows hold full paths. The prefix is stripped so the path
@@ -203,18 +203,18 @@ namespace antidll.win10_registryFile
                                 if(!regkey.GetValue(sqliteItem.RegName, "none").ToString().Equals("none"))
                                 {
                                     regUtilCls.setAdministratorsOwnerAndFullControl(appid, sqliteItem.RegKey);
-                                    // The option code depends on the row's Memo1: 11 for LOCALONLY
+                                    // The access mask depends on the row's Memo1: 11 for LOCALONLY
                                     // rows and 31 for all others. Both are passed unchanged to
                                     // EditOrCreateACE2.
                                     if(sqliteItem.Memo1.Equals("LOCALONLY"))
                                     {
-                                        opt = editorcreate;
+                                        accessMask = localOnlyMask;
                                     }
                                     else
                                     {
-                                        opt = modifyAndLic;
+                                        accessMask = localAndRemoteMask;
                                     }
-                                    this.dcomClass.EditOrCreateACE2(regkey.Name, sqliteItem.RegName, sqliteItem.RegValue, opt);
+                                    this.dcomClass.EditOrCreateACE2(regkey.Name, sqliteItem.RegName, sqliteItem.RegValue, accessMask);
                                 }
                                 regkey.Close();
                             }
@@ -256,11 +256,11 @@ namespace antidll.win10_registryFile
                             // The value is lowercased first so the replace matches any casing. For
                             // example, C:\Windows\SysWOW64\dllhost.exe becomes
                             // c:\windows\system32\dllhost.exe.
-                            string objstr2 = objstr.Replace("\\syswow64\\", "\\system32\\");
-                            fi = new FileInfo(objstr2);
+                            string system32Path = objstr.Replace("\\syswow64\\", "\\system32\\");
+                            fi = new FileInfo(system32Path);
                             if (fi.Exists)
                             {
-                                regkey.SetValue("DllSurrogate", objstr2);
+                                regkey.SetValue("DllSurrogate", system32Path);
                             }
                         }
 

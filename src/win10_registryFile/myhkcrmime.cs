@@ -243,8 +243,9 @@ namespace antidll.win10_registryFile
                         if (!this.ItemScoreMode)
                         {
                             // Collects every Content Type value from file extension keys (names
-                            // starting with "."). getStringarr adds the parsed results to arr1.
-                            ArrayList arr1 = new ArrayList();
+                            // starting with "."). getStringarr adds the parsed results to
+                            // contentTypes.
+                            ArrayList contentTypes = new ArrayList();
                             foreach (string mykey in hkcr.GetSubKeyNames())
                             {
                                 if (mykey.StartsWith("."))
@@ -254,7 +255,7 @@ namespace antidll.win10_registryFile
                                     regkey.Close();
                                     if (regValue != null)
                                     {
-                                        strUtil.getStringarr(regValue.ToString(), arr1);
+                                        strUtil.getStringarr(regValue.ToString(), contentTypes);
                                     }
                                 }
                             }
@@ -264,21 +265,21 @@ namespace antidll.win10_registryFile
                             bool foundyn = false;
                             // Each collected type is compared case-sensitively with the existing
                             // Content Type subkey names, and any type without a match is created.
-                            // The same value appearing twice in arr1 leads to two CreateSubKey
-                            // calls on one name, and the second only opens it.
-                            for (int i = 0; i < arr1.Count; i++)
+                            // The same value appearing twice in contentTypes leads to two
+                            // CreateSubKey calls on one name, and the second only opens it.
+                            for (int i = 0; i < contentTypes.Count; i++)
                             {
                                 foundyn = false;
                                 for (int k = 0; k < subkeyNames.Length; k++)
                                 {
-                                    if (subkeyNames[k].Equals(arr1[i].ToString()))
+                                    if (subkeyNames[k].Equals(contentTypes[i].ToString()))
                                     {
                                         foundyn = true;
                                     }
                                 }
                                 if (!foundyn)
                                 {
-                                    regkey2.CreateSubKey(arr1[i].ToString());
+                                    regkey2.CreateSubKey(contentTypes[i].ToString());
                                 }
                             }
                         }
@@ -289,31 +290,31 @@ namespace antidll.win10_registryFile
                         this.itemScore = 90;
                         if (!this.ItemScoreMode)
                         {
-                            ArrayList arr1 = new ArrayList();
-                            int numberStr = 0;
+                            ArrayList codePages = new ArrayList();
+                            int codePageNumber = 0;
                             // Value names under Nls\CodePage that parse to a nonzero integer count
                             // as code pages. Names that fail to parse, and "0", stay 0 and are
                             // skipped.
                             regkey = hklm.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\Nls\\CodePage");
                             regkey3 = hkcr.OpenSubKey("MIME\\Database\\Codepage", true);
-                            foreach (string mystr in regkey.GetValueNames())
+                            foreach (string codePage in regkey.GetValueNames())
                             {
-                                numberStr = 0;
-                                int.TryParse(mystr, out numberStr);
-                                if (numberStr != 0)
+                                codePageNumber = 0;
+                                int.TryParse(codePage, out codePageNumber);
+                                if (codePageNumber != 0)
                                 {
-                                    arr1.Add(mystr);
+                                    codePages.Add(codePage);
                                 }
                             }
                             // Code pages that already have a MIME Codepage subkey are removed from
                             // the list, so only missing ones are created.
-                            foreach (string mystr in regkey3.GetSubKeyNames())
+                            foreach (string codePage in regkey3.GetSubKeyNames())
                             {
-                                arr1.Remove(mystr);
+                                codePages.Remove(codePage);
                             }
-                            foreach (string mystr in arr1)
+                            foreach (string codePage in codePages)
                             {
-                                regkey2 = regkey3.CreateSubKey(mystr);
+                                regkey2 = regkey3.CreateSubKey(codePage);
                                 // Each missing code page copies its contents from the 65001 entry
                                 // as a template. If 65001 is absent, the source passed to the copy
                                 // is null.

@@ -328,9 +328,9 @@ namespace antidll.win10_registryFile
 
                     regkey = hkcr.OpenSubKey("typelib");
                     
-                    string[] key1z = { "{1C565858-F302-471E-B409-F180AA4ABEC6}\\1.0\\0\\", "{438EDB38-282C-435D-8BE3-4AB90B83CEF5}\\1.0\\0\\", "{57A0E746-3863-4D20-A811-950C84F1DB9B}\\1.1\\0\\", "{92F94BE2-8C2E-4cd6-88ED-774A5DF42AD3}\\1.0\\0\\", "{9B085638-018E-11D3-9D8E-00C04F72D980}\\1.0\\0\\" };
+                    string[] typelibsNeedingWin64 = { "{1C565858-F302-471E-B409-F180AA4ABEC6}\\1.0\\0\\", "{438EDB38-282C-435D-8BE3-4AB90B83CEF5}\\1.0\\0\\", "{57A0E746-3863-4D20-A811-950C84F1DB9B}\\1.1\\0\\", "{92F94BE2-8C2E-4cd6-88ED-774A5DF42AD3}\\1.0\\0\\", "{9B085638-018E-11D3-9D8E-00C04F72D980}\\1.0\\0\\" };
 
-                    foreach (string key1 in key1z)
+                    foreach (string key1 in typelibsNeedingWin64)
                     {
                         regkey2 = regkey.OpenSubKey(key1);
                         if (regkey2 != null)
@@ -368,9 +368,9 @@ namespace antidll.win10_registryFile
 
 
 
-                    string[] key1x = { "{8acc2016-04a3-4343-b8e1-1870e35d6a41}\\1.0\\0\\" };
+                    string[] typelibsNeedingWin32 = { "{8acc2016-04a3-4343-b8e1-1870e35d6a41}\\1.0\\0\\" };
 
-                    foreach (string key1 in key1x)
+                    foreach (string key1 in typelibsNeedingWin32)
                     {
                         regkey2 = regkey.OpenSubKey(key1);
                         if (regkey2 != null)
