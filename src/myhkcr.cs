@@ -1838,7 +1838,7 @@ namespace antidll
                 valiHkcrClsidShell_1.validationThis();
                 valiHkcrClsidProgid_1.loadHkcrClsidProgid(loop2LargeKey, loop2TotKey, key1);
                 valiHkcrClsidProgid_1.validationThis();
-                valiHkcrClsidVerProgid_1.loadHkcrClsidProgid(loop2LargeKey, loop2TotKey, key1);
+                valiHkcrClsidVerProgid_1.loadHkcrClsidVerProgid(loop2LargeKey, loop2TotKey, key1);
                 valiHkcrClsidVerProgid_1.validationThis();
                 valiHkcrClsidImplementedCategories_1.loadHkcrClsidImplementedCategories(loop2LargeKey, loop2TotKey, key1);
                 valiHkcrClsidImplementedCategories_1.validationThis();

@@ -114,7 +114,7 @@ namespace antidll.valiHKCR
             return;
         }
 
-        public void loadHkcrClsidProgid(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
+        public void loadHkcrClsidVerProgid(RegistryKey valiHkcr_R1, RegistryKey valiHkcrClsid_R1, string valiHkcrClsid_key1)
         {
             if (valiHkcrClsidVersionProgid_R != null) valiHkcrClsidVersionProgid_R.Close();
             valiHkcrClsidVersionProgid_R = null;

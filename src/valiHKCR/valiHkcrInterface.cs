@@ -28,7 +28,7 @@ namespace antidll.valiHKCR
 
         #region  Field
         public RegistryKey valiHkcrInterface_R = null;
-        protected string d = "" ;
+        protected string valiHkcrInterface_key = "" ;
         #endregion
 
         #region Function
@@ -57,9 +57,9 @@ namespace antidll.valiHKCR
             this.valiHkcrInterface_R = null;
 
             this.valiHkcr_R = valiHkcr_R1;
-            this.d = key1;
+            this.valiHkcrInterface_key = key1;
 
-            valiHkcrInterface_R = valiHkcr_R.OpenSubKey("interface\\"+d);
+            valiHkcrInterface_R = valiHkcr_R.OpenSubKey("interface\\"+valiHkcrInterface_key);
 
         }
 
